@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace LanleRa
+{
+    public static class AppSettings
+    {
+        public static string CompanyApi { get; set; }
+        public static bool ShowAdvertisment { get; set; }
+        public static string CompanyIdentification { get; set; }
+        public static int employeeNo { get; set; }
+        public static int UserID { get; set; }
+        public static string FullNameE { get; set; }
+        public static string FullNameA { get; set; }
+        public static bool isLogin { get; set; }
+        public static bool rememberMe { get; set; }
+        public static Employee employee { get; set; }
+
+        public static int workflowId { get; set; }
+
+        public static List<Dashboard> SiteMap { get; set; }
+
+        public static string Encrypt(string plaintextString)
+        {
+            return Encrypt(plaintextString, "CHANGEME");
+        }
+
+        public static string Encrypt(string plaintextString, string encryptionSalt)
+        {
+            if (string.IsNullOrEmpty(plaintextString))
+                return string.Empty;
+
+            var key = Encoding.ASCII.GetBytes(encryptionSalt);
+            DESCryptoServiceProvider provider = new DESCryptoServiceProvider();
+            MemoryStream stream = new MemoryStream();
+            CryptoStream stream2 = new CryptoStream(stream, provider.CreateEncryptor(key, key), CryptoStreamMode.Write);
+            StreamWriter writer = new StreamWriter(stream2);
+            writer.Write(plaintextString);
+            writer.Flush();
+            stream2.FlushFinalBlock();
+            writer.Flush();
+            return Convert.ToBase64String(stream.GetBuffer(), 0, (int)stream.Length);
+        }
+
+        public static string Decrypt(string encryptedText)
+        {
+            try
+            {
+                return Decrypt(encryptedText, "CHANGEME");
+            }
+            catch
+            {
+                return string.Empty;
+            }
+        }
+
+        public static string Decrypt(string encryptedText, string encryptionSalt)
+        {
+            if (string.IsNullOrEmpty(encryptedText))
+            {
+                return string.Empty;
+            }
+
+            var key = Encoding.ASCII.GetBytes(encryptionSalt);
+            DESCryptoServiceProvider provider = new DESCryptoServiceProvider();
+            MemoryStream stream = new MemoryStream(Convert.FromBase64String(encryptedText));
+            CryptoStream stream2 = new CryptoStream(stream, provider.CreateDecryptor(key, key), CryptoStreamMode.Read);
+            StreamReader reader = new StreamReader(stream2);
+            return reader.ReadToEnd();
+        }
+
+    }
+}

@@ -1,0 +1,51 @@
+using ESSUtility.Support;
+using System;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace LanleRa
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class AttendanceRequest : ContentPage
+    {
+        /// <summary>
+        /// The first call to each handler is ignored and only clears its flag; navigation happens
+        /// from the second call on.
+        /// </summary>
+        bool firstTimeRoot = true;
+        bool firstTimeRequest = true;
+        public AttendanceRequest()
+        {
+            InitializeComponent ();
+            viewModel = new AttendanceRequestViewModel();
+        }
+        AttendanceRequestViewModel viewModel
+        {
+            // Reads back from BindingContext, so it is null if the page's BindingContext is
+            // replaced with another type.
+            get { return BindingContext as AttendanceRequestViewModel; }
+            set { BindingContext = value; }
+        }
+
+        private async void ReturnToRootPage(object sender, TextChangedEventArgs e)
+        {
+            if (!firstTimeRoot)
+            {
+                await Navigation.PopAsync();
+            }
+
+            firstTimeRoot = false;
+        }
+        private async void ReturnToRequestPage(object sender, TextChangedEventArgs e)
+        {
+            if (!firstTimeRequest)
+            {
+                // Removes this page before pushing the requests list, so back navigation skips it.
+                Navigation.RemovePage(this);
+                await Navigation.PushAsync(new EmployeeRequests());
+            }
+
+            firstTimeRequest = false;
+        }
+    }
+}

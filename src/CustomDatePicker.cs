@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace LanleRa
+{
+    public class CustomDatePicker : DatePicker
+    {
+        public CustomDatePicker()
+        {
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace LanleRa
+{
+    public class CustomPicker : Picker
+    {
+        public CustomPicker()
+        {
+        }
+
+    }
+}

@@ -1,0 +1,70 @@
+using System;
+using UXDivers.Artina.Shared;
+using Xamarin.Forms;
+using Xamarin.Forms.Extended;
+
+namespace LanleRa
+{
+    public partial class EmployeeAttendance : ContentPage
+    {
+        DateTime _dateFrom, _dateTo;
+        
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+
+            //If newly pushed
+            if (listView.RowHeight.Equals(-1))
+            {
+                ReloadData();
+                btnClear.IsEnabled = false;
+            }
+        }
+
+        protected override void OnDisappearing()
+        {
+            var model = BindingContext as EmployeeAttendanceViewModel;
+
+            _dateFrom = model.DateFrom;
+            _dateTo = model.DateTo;
+            // Dates are cleared only when both are set, and they are set back to the stored values
+            // after the base call. A later return to the page therefore shows the same range
+            // again.
+            var clearDate = !model.DateFrom.Equals(GlobalUtils.MinimumDate()) && 
+                !model.DateTo.Equals(GlobalUtils.MinimumDate());
+            if (clearDate)
+            {
+                model.DateFrom = GlobalUtils.MinimumDate();
+                model.DateTo = GlobalUtils.MinimumDate();
+            }
+
+            base.OnDisappearing();
+
+            if (clearDate)
+            {
+                model.DateFrom = _dateFrom;
+                model.DateTo = _dateTo;
+            }
+        }
+
+        public EmployeeAttendance()
+        {
+            InitializeComponent();
+
+            // The fixed row height on Android is 236 plus the bottom offset. On other platforms
+            // RowHeight stays at -1, which OnAppearing reads as a newly pushed page.
+            if (Device.RuntimePlatform == Device.Android)
+                listView.RowHeight = 236 + GlobalUtils.HasBottomOffset();
+            this.BindingContext = new EmployeeAttendanceViewModel(Navigation, this);
+        }
+
+        #region Methods
+
+        void ReloadData()
+        {
+            (BindingContext as EmployeeAttendanceViewModel).ReloadData();
+        }
+
+        #endregion Methods
+    }
+}

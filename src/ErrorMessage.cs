@@ -1,0 +1,10 @@
+namespace LanleRa
+{
+    public class ErrorMessage
+    {
+        public string Message { get; set; }
+        public ErrorMessage()
+        {
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using Plugin.FirebasePushNotification;
+using LanleRa.Controls;
+using LanleRa.Models;
+using Xamarin.Forms;
+
+namespace LanleRa
+{
+    /// <summary>
+    /// Holds no state or behaviour.
+    /// </summary>
+    public class SettingsPageViewModel
+    {
+
+        public SettingsPageViewModel()
+        {
+	      }
+
+
+    }
+}

@@ -1,0 +1,16 @@
+using UXDivers.Artina.Shared;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace LanleRa
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class StaticCustomActivityIndicator : ContentView
+    {
+        public StaticCustomActivityIndicator()
+        {
+            // Builds the XAML card with the brand image above the translated loading caption.
+            InitializeComponent();
+        }
+    }
+}

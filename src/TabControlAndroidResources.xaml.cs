@@ -1,0 +1,14 @@
+using Xamarin.Forms.Xaml;
+
+namespace LanleRa
+{	
+	[XamlFilePath("Views/Navigation/Dashboard/Resources/TabControlAndroidResources.xaml")]
+	public partial class TabControlAndroidResources : Xamarin.Forms.ResourceDictionary
+	{
+		public TabControlAndroidResources()
+		{
+			// Loads the styles declared in the XAML; without it the dictionary stays empty.
+			InitializeComponent();
+		}
+	}
+}

@@ -1,0 +1,18 @@
+using Plugin.FirebasePushNotification;
+using LanleRa.Models;
+using Xamarin.Forms;
+
+namespace LanleRa
+{
+    /// <summary>
+    /// Holds no state or behaviour.
+    /// </summary>
+    public class TeamProfileViewModel
+    {
+        public TeamProfileViewModel()
+        {
+           
+        }
+
+    }
+}
