@@ -20,6 +20,10 @@ namespace LanleRa
 		{
 			InitializeComponent();
 			Resources["DefaultStringResources"] = new AppResources();
+			Settings.Initialize("en", "ar");
+			InitializeData.Initialize();
+			InitializeMainMenu.Initialize();
+			InitializeDashboard.Initialize();
 			MainPage = GetMainPage();
 
 			// Any page can swap the root page by sending one of these messages; the sender

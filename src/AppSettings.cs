@@ -11,6 +11,8 @@ namespace LanleRa
     public static class AppSettings
     {
         public static string CompanyApi { get; set; }
+        /// <summary>Company-check address used instead of the built-in ones when set (the phone stand-in sets it).</summary>
+        public static string CompanyCheckUrl { get; set; }
         public static bool ShowAdvertisment { get; set; }
         public static string CompanyIdentification { get; set; }
         public static int employeeNo { get; set; }

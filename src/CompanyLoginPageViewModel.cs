@@ -1,4 +1,3 @@
-using LanleRa.Models;
 using System;
 using System.Windows.Input;
 using Xamarin.Forms;

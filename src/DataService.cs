@@ -1132,7 +1132,7 @@ namespace LanleRa
              
                 var content = new StringContent(JsonConvert.SerializeObject(model), Encoding.UTF8, "application/json");
                 
-                var response = await client.PostAsync(new Uri(UrlvFour), content).ConfigureAwait(false);
+                var response = await client.PostAsync(new Uri(AppSettings.CompanyCheckUrl ?? UrlvFour), content).ConfigureAwait(false);
                 var textData = await response.Content.ReadAsStringAsync();
 
                 return JsonConvert.DeserializeObject<Company>(textData);
@@ -1144,7 +1144,7 @@ namespace LanleRa
                     // UAT IPAddress final
                     HttpClient alt = new HttpClient();          
                     var altContent = new StringContent(JsonConvert.SerializeObject(model), Encoding.UTF8, "application/json"); 
-                    var altResponse = await alt.PostAsync(new Uri(UrlvSix), altContent).ConfigureAwait(false);
+                    var altResponse = await alt.PostAsync(new Uri(AppSettings.CompanyCheckUrl ?? UrlvSix), altContent).ConfigureAwait(false);
                     var altTextData = await altResponse.Content.ReadAsStringAsync();
                     
                     return JsonConvert.DeserializeObject<Company>(altTextData);

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Input;
 using Xamarin.Forms;
-using Xamarin.Forms.Extended;
 using UXDivers.Artina.Shared;
-using UXDivers.Artina.Shared.Input;
 
 namespace LanleRa
 {

@@ -2,7 +2,6 @@ using LanleRa.Controls;
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;
-using LanleRa.Models;
 using Xamarin.Forms;
 
 namespace LanleRa

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Input;
 using LanleRa.Controls;
-using LanleRa.Models;
 using Plugin.FirebasePushNotification;
 using Xamarin.Forms;
 

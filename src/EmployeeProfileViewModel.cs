@@ -1,5 +1,4 @@
 using LanleRa.Controls;
-using LanleRa.Models;
 using Xamarin.Forms;
 
 namespace LanleRa

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Plugin.FirebasePushNotification.Abstractions;
 using UXDivers.Artina.Shared;
-using UXDivers.Artina.Shared.Services.Menu;
 using Xamarin.Forms;
 
 

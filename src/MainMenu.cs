@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UXDivers.Artina.Shared;
-using UXDivers.Artina.Shared.Services.Menu;
 using Xamarin.Forms;
 
 namespace LanleRa

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UXDivers.Artina.Shared;
-using LanleRa.Settings;
 using System.Globalization;
 using Xamarin.Forms;
 

@@ -1,6 +1,5 @@
 using Plugin.FirebasePushNotification;
 using LanleRa.Controls;
-using LanleRa.Models;
 using Xamarin.Forms;
 
 namespace LanleRa

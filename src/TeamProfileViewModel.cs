@@ -1,5 +1,4 @@
 using Plugin.FirebasePushNotification;
-using LanleRa.Models;
 using Xamarin.Forms;
 
 namespace LanleRa

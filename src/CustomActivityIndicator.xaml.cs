@@ -5,9 +5,9 @@ using Xamarin.Forms.Xaml;
 namespace LanleRa
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class StaticCustomActivityIndicator : ContentView
+    public partial class CustomActivityIndicator : ContentView
     {
-        public StaticCustomActivityIndicator()
+        public CustomActivityIndicator()
         {
             // Builds the XAML card with the brand image above the translated loading caption.
             InitializeComponent();
