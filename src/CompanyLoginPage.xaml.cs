@@ -1,0 +1,15 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace LanleRa
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class CompanyLoginPage : ContentPage
+    {
+        public CompanyLoginPage()
+        {
+            InitializeComponent();
+            BindingContext = new CompanyLoginPageViewModel();
+        }
+    }
+}
