@@ -1,4 +1,3 @@
-using LanleRa.Helpers;
 namespace LanleRa.ViewModels.Common
 {
     /// <summary>
