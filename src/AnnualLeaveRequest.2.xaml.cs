@@ -7,6 +7,8 @@ namespace LanleRa
 	{
 		private sealed partial class AttachmentItemTemplate
 		{
+			internal AnnualLeaveRequest root;
+
 			/// <summary>
 			/// Builds one attachment row by hand: the file name on top, then a three-column button
 			/// grid. Each row is a ViewCell whose BindingContext is the attachment item.
@@ -47,7 +49,7 @@ namespace LanleRa
 				var deleteButton = CreateActionButton(2, "DeleteButtonStyleNoRadius", "Delete", root.DeleteAttachment_Clicked);
 				// Delete and Recover share column 2 and are switched by opposite bindings on
 				// IsDeleted, so only one shows at a time.
-				deleteButton.SetBinding(VisualElement.IsVisibleProperty, "!IsDeleted");
+				deleteButton.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsDeleted", converter: new InverseBooleanConverter()));
 				buttonGrid.Children.Add(deleteButton);
 
 				var recoverButton = CreateActionButton(2, "SaveButtonStyleNoRadius", "Recover", root.RecoverAttachment_Clicked);

@@ -13,6 +13,7 @@ namespace LanleRa
         public AnnualLeaveRequest()
         {
             InitializeComponent();
+            attachmentList.ItemTemplate = new DataTemplate(new AttachmentItemTemplate { root = this }.LoadDataTemplate);
             attachmentList.IsVisible = false;
             // Replaces any recognizers on the list with one tap recognizer that has no command or
             // handler attached.
@@ -25,6 +26,7 @@ namespace LanleRa
         public AnnualLeaveRequest(int requestID, int workflowID)
         {
             InitializeComponent();
+            attachmentList.ItemTemplate = new DataTemplate(new AttachmentItemTemplate { root = this }.LoadDataTemplate);
             viewModel = new AnnualLeaveRequestViewModel(requestID, workflowID);
             BindingContext = viewModel;
             
@@ -225,10 +227,10 @@ namespace LanleRa
         {
             if (!firstTimeRequest)
             {
-                // This page is removed before EmployeeRequests is pushed, so back navigation from
+                // This page is removed once EmployeeRequests is pushed, so back navigation from
                 // the new page does not return here.
-                Navigation.RemovePage(this);
                 await Navigation.PushAsync(new EmployeeRequests());
+                Navigation.RemovePage(this);
             }
             firstTimeRequest = false;
         }

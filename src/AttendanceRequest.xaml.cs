@@ -1,5 +1,3 @@
-using ESSUtility.Support;
-using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -40,9 +38,9 @@ namespace LanleRa
         {
             if (!firstTimeRequest)
             {
-                // Removes this page before pushing the requests list, so back navigation skips it.
-                Navigation.RemovePage(this);
+                // Removes this page once the requests list is pushed, so back navigation skips it.
                 await Navigation.PushAsync(new EmployeeRequests());
+                Navigation.RemovePage(this);
             }
 
             firstTimeRequest = false;

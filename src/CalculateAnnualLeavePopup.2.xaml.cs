@@ -1,11 +1,9 @@
 using Rg.Plugins.Popup.Enums;
-using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using Newtonsoft.Json;
 using Xamarin.Forms.Xaml;
-using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Animations;
 
 namespace LanleRa

@@ -1,4 +1,3 @@
-using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -55,11 +54,11 @@ namespace LanleRa
             else
             {
 
-                // Removing this page before pushing the list keeps the back stack from returning
+                // Removing this page once the list is pushed keeps the back stack from returning
                 // to the finished request.
-                this.Navigation.RemovePage(this);
-
                 await this.Navigation.PushAsync(new EmployeeRequests());
+
+                this.Navigation.RemovePage(this);
 
             }
 

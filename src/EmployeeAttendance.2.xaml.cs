@@ -1,5 +1,4 @@
 using LanleRa.Controls;
-using LanleRa.Util;
 using UXDivers.Artina.Shared;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -8,11 +7,6 @@ namespace LanleRa
 {
     public partial class EmployeeAttendance : ContentPage
     {
-        public EmployeeAttendance()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Clearing the selection keeps a tapped entry from staying highlighted. Setting null
         /// raises this handler again with a null item, which only clears it once more.
@@ -42,8 +36,8 @@ namespace LanleRa
                 rows.Children.Add(CreateRow(new Thickness(0, 10, 0, 0), "TrxDate", CreateValueLabel("TrxDate", "{0:dd/MM/yyyy}")));
                 rows.Children.Add(CreateRow(new Thickness(0), "TimeIn", CreateValueLabel("Time01In", "{0:HH:mm}")));
                 rows.Children.Add(CreateRow(new Thickness(0), "TimeOut", CreateValueLabel("Time01Out", "{0:HH:mm}")));
-                rows.Children.Add(CreateRow(new Thickness(0), "Late", CreateValueLabel("Time01TotalPermissions", "{0:HH:mm}")));
-                rows.Children.Add(CreateRow(new Thickness(0), "Permission", CreateValueLabel("Time01LateIn", "{0:HH:mm}")));
+                rows.Children.Add(CreateRow(new Thickness(0), "Late", CreateValueLabel("Time01LateIn", "{0:HH:mm}")));
+                rows.Children.Add(CreateRow(new Thickness(0), "Permission", CreateValueLabel("Time01TotalPermissions", "{0:HH:mm}")));
 
                 // Disabled so the absent flag is display-only and a tap cannot change it.
                 var absent = new Checkbox

@@ -1,23 +1,20 @@
 using System;
-using UXDivers.Artina.Shared;
 using Xamarin.Forms;
-using Xamarin.Forms.Extended;
 
 namespace LanleRa
 {
     public partial class EmployeeAttendance : ContentPage
     {
-        DateTime _dateFrom, _dateTo;
+        DateTime? _dateFrom, _dateTo;
         
         protected override void OnAppearing()
         {
             base.OnAppearing();
 
             //If newly pushed
-            if (listView.RowHeight.Equals(-1))
+            if (FirstPeriodListView.RowHeight.Equals(-1))
             {
                 ReloadData();
-                btnClear.IsEnabled = false;
             }
         }
 
@@ -50,19 +47,20 @@ namespace LanleRa
         public EmployeeAttendance()
         {
             InitializeComponent();
+            InitializeLayout();
 
             // The fixed row height on Android is 236 plus the bottom offset. On other platforms
             // RowHeight stays at -1, which OnAppearing reads as a newly pushed page.
             if (Device.RuntimePlatform == Device.Android)
-                listView.RowHeight = 236 + GlobalUtils.HasBottomOffset();
-            this.BindingContext = new EmployeeAttendanceViewModel(Navigation, this);
+                FirstPeriodListView.RowHeight = 236 + GlobalUtils.HasBottomOffset();
+            this.BindingContext = new EmployeeAttendanceViewModel();
         }
 
         #region Methods
 
         void ReloadData()
         {
-            (BindingContext as EmployeeAttendanceViewModel).ReloadData();
+            (BindingContext as EmployeeAttendanceViewModel).SendRequestCommand.Execute(null);
         }
 
         #endregion Methods

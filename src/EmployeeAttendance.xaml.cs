@@ -6,11 +6,15 @@ namespace LanleRa
 {
     public partial class EmployeeAttendance : ContentPage
     {
+        private UXDivers.Artina.Shared.Button BtnSendRequest;
+        private ListView FirstPeriodListView, SecondPeriodListView;
+        private CustomActivityIndicator Indicator;
+
         /// <summary>
         /// Builds the whole page in code. The named fields are assigned only after every view
         /// exists, so they are never seen half-built.
         /// </summary>
-        private void InitializeComponent()
+        private void InitializeLayout()
         {
             SetBinding(TitleProperty, Translate("StringTimeAttendance"));
             SetDynamicResource(BackgroundColorProperty, "BasePageColor");
@@ -49,11 +53,13 @@ namespace LanleRa
             buttonLayout.Children.Add(sendButton);
 
             var firstPeriodListView = CreatePeriodListView("FirstPeriod", LoadFirstPeriodItem, "TotalAbsent01", "TotalLateIn01", "TotalPermission01");
+            firstPeriodListView.ItemSelected += Handle_ItemSelected;
             var firstPeriodLayout = new StackLayout { Padding = new Thickness(0, 0, 0, 10) };
             firstPeriodLayout.SetBinding(IsVisibleProperty, "Successful");
             firstPeriodLayout.Children.Add(firstPeriodListView);
 
             var secondPeriodListView = CreatePeriodListView("SecondPeriod", LoadSecondPeriodItem, "TotalAbsent02", "TotalLateIn02", "TotalPermission02");
+            secondPeriodListView.ItemSelected += Handle_ItemSelected;
             var secondPeriodLayout = new StackLayout();
             secondPeriodLayout.SetBinding(IsVisibleProperty, "is2Periods");
             secondPeriodLayout.Children.Add(secondPeriodListView);
@@ -98,6 +104,20 @@ namespace LanleRa
             Indicator = indicator;
 
             Content = root;
+        }
+
+        /// <summary>
+        /// First period rows come from AttendanceItemTemplate (Time01 fields), second period rows
+        /// from the XAML's LoadDataTemplate resource (Time02 fields).
+        /// </summary>
+        private object LoadFirstPeriodItem()
+        {
+            return new AttendanceItemTemplate().LoadDataTemplate();
+        }
+
+        private object LoadSecondPeriodItem()
+        {
+            return ((DataTemplate)Resources["LoadDataTemplate"]).CreateContent();
         }
 
         /// <summary>

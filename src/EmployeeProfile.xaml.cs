@@ -1,10 +1,7 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Plugin.Media;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Rg.Plugins.Popup.Services;
-using UXDivers.Artina.Shared;
 
 namespace LanleRa
 {
@@ -16,6 +13,7 @@ namespace LanleRa
         public EmployeeProfile()
         {
             InitializeComponent();
+            BindingContext = new EmployeeProfileViewModel();
         }
 
         public string _EmployeePhoto;

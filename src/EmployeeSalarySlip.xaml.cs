@@ -1,8 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
-using FFImageLoading.Forms;
-using Xamarin.Forms.Extended;
 using Artina = UXDivers.Artina.Shared;
 
 namespace LanleRa
@@ -10,9 +8,14 @@ namespace LanleRa
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class EmployeeSalarySlip : ContentPage
 	{
+		private Artina.Button BtnSendRequest;
+		private ListView SalaryAdditionsListView, SalaryDeductionsListView;
+		private CustomActivityIndicator Indicator;
+
         public EmployeeSalarySlip()
 		{
 			InitializeComponent ();
+			BindingContext = new EmployeeSalarySlipViewModel();
 		}
 
 		private void InitializeComponent()
@@ -250,6 +253,30 @@ namespace LanleRa
 		private static BindingBase ProvideBinding(IMarkupExtension<Binding> extension)
 		{
 			return extension.ProvideValue(null);
+		}
+
+		/// <summary>
+		/// Row template of the additions list: salary type and amount, in the header's 7:3 columns.
+		/// </summary>
+		private class dd
+		{
+			public object[] parentValues;
+			public EmployeeSalarySlip root;
+
+			public object LoadDataTemplate()
+			{
+				var grid = CreateAmountGrid();
+				grid.Children.Add(CreateValueLabel("TrxName"), 0, 0);
+				grid.Children.Add(CreateValueLabel("Amount"), 1, 0);
+				return new ViewCell { View = grid };
+			}
+		}
+
+		/// <summary>
+		/// The deductions list rows look like the additions rows.
+		/// </summary>
+		private sealed class de : dd
+		{
 		}
 
 		private static object FindStaticResource(string key)

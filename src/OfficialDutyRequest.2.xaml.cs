@@ -1,10 +1,3 @@
-using LanleRa.Controllers;
-using LanleRa.Models;
-using LanleRa.Utility;
-using Plugin.Media;
-using Plugin.Media.Abstractions;
-using Rg.Plugins.Popup.Extensions;
-using Rg.Plugins.Popup.Pages;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -16,11 +9,6 @@ namespace LanleRa
     {
         private ListView attachmentList;
         private CustomActivityIndicator Indicator;
-
-        public OfficialDutyRequest()
-        {
-            InitializeComponent();
-        }
 
         /// <summary>
         /// Wraps the Artina translate extension so a localized string stays bound and updates when

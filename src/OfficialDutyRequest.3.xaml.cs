@@ -5,13 +5,24 @@ using System.Runtime.CompilerServices;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using Plugin.Media;
-using Plugin.Media.Abstractions;
-
 namespace LanleRa
 {
     public partial class OfficialDutyRequest : ContentPage
     {
+        /// <summary>
+        /// Template loader of the attachment list; each row is built by CreateAttachmentCell.
+        /// </summary>
+        private sealed class el
+        {
+            public OfficialDutyRequest root;
+            public object[] parentValues;
+
+            public object LoadDataTemplate()
+            {
+                return root.CreateAttachmentCell();
+            }
+        }
+
         /// <summary>
         /// Builds the attachment list row template: file name above a row of View and
         /// Delete/Recover buttons.
@@ -101,24 +112,24 @@ namespace LanleRa
             }
             return Application.Current.Resources[key];
         }
+    }
+
+    /// <summary>
+    /// Null or non-bool input counts as false, so it converts to true.
+    /// </summary>
+    public sealed class InverseBooleanConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return !(value is bool flag && flag);
+        }
 
         /// <summary>
-        /// Null or non-bool input counts as false, so it converts to true.
+        /// Negation is its own inverse, so converting back uses the same rule.
         /// </summary>
-        private sealed class InverseBooleanConverter : IValueConverter
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
-            {
-                return !(value is bool flag && flag);
-            }
-
-            /// <summary>
-            /// Negation is its own inverse, so converting back uses the same rule.
-            /// </summary>
-            public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
-            {
-                return !(value is bool flag && flag);
-            }
+            return !(value is bool flag && flag);
         }
     }
 }

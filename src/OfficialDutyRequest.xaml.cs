@@ -1,11 +1,8 @@
-using LanleRa.Views.Requests.Attendance;
 using Plugin.Media;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using TabbedPageExample;
-using UXDivers.Artina.Shared;
 using Xamarin;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using Newtonsoft.Json;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Plugin.Media;
@@ -214,14 +212,14 @@ namespace LanleRa
 
         /// <summary>
         /// Same first-fire skip as ReturnToRootPage; on a later change this page is removed from
-        /// the stack before EmployeeRequests is pushed, so Back does not return here.
+        /// the stack once EmployeeRequests is pushed, so Back does not return here.
         /// </summary>
         private async void ReturnToRequestPage(object sender, TextChangedEventArgs e)
         {
             if (!firstTimeRequest)
             {
-                Navigation.RemovePage(this);
                 await Navigation.PushAsync(new EmployeeRequests());
+                Navigation.RemovePage(this);
             }
 
             firstTimeRequest = false;

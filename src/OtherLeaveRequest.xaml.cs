@@ -4,8 +4,6 @@ using System.IO;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using UXDivers.Artina.Shared;
-
 using Plugin.Media;
 
 using Rg.Plugins.Popup.Services;
@@ -217,12 +215,12 @@ namespace LanleRa
 
         private async void ReturnToRequestPage(Object sender, TextChangedEventArgs e)
         {
-            // Same first-call guard as above. On later changes this page is removed before
+            // Same first-call guard as above. On later changes this page is removed once
             // EmployeeRequests is pushed, so Back does not return to this request.
             if (!firstTimeRequest)
             {
-                Navigation.RemovePage(this);
                 await Navigation.PushAsync(new EmployeeRequests());
+                Navigation.RemovePage(this);
             }
             firstTimeRequest = false;
         }

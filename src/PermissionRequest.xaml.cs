@@ -1,9 +1,4 @@
-using System;
-using LanleRa.ViewModels;
-using Plugin.Media.Abstractions;
-using Plugin.Media;
 using Xamarin.Forms;
-using UXDivers.Artina.Shared;
 
 namespace LanleRa
 {
@@ -49,15 +44,15 @@ namespace LanleRa
         }
 
         /// <summary>
-        /// Removing this page before pushing the request list keeps Back from returning to the
+        /// Removing this page once the request list is pushed keeps Back from returning to the
         /// finished request.
         /// </summary>
         async void ReturnToRequestPage(object sender, TextChangedEventArgs e)
         {
             if (!firstTimeRequest)
             {
-                Navigation.RemovePage(this);
                 await Navigation.PushAsync(new EmployeeRequests());
+                Navigation.RemovePage(this);
             }
             firstTimeRequest = false;
         }

@@ -1,15 +1,9 @@
-using FFImageLoading.Forms;
-using Plugin.FirebasePushNotification;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Rg.Plugins.Popup.Services;
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
-using UXDivers.Artina.Shared;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace LanleRa
 {
@@ -237,8 +231,8 @@ namespace LanleRa
         {
             if (!this.firstTimeRequest)
             {
-                this.Navigation.RemovePage(this);
                 await this.Navigation.PushAsync(new EmployeeRequests());
+                this.Navigation.RemovePage(this);
             }
             this.firstTimeRequest = false;
         }

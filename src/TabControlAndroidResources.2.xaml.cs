@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace LanleRa
 {
-    [XamlFilePath("Views/Navigation/Dashboard/Resources/TabControlAndroidResources.xaml")]
     public partial class TabControlAndroidResources : ResourceDictionary
     {
         /// <summary>

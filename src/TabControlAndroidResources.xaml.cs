@@ -2,7 +2,6 @@ using Xamarin.Forms.Xaml;
 
 namespace LanleRa
 {	
-	[XamlFilePath("Views/Navigation/Dashboard/Resources/TabControlAndroidResources.xaml")]
 	public partial class TabControlAndroidResources : Xamarin.Forms.ResourceDictionary
 	{
 		public TabControlAndroidResources()

@@ -7,6 +7,13 @@ namespace LanleRa
 {
     public partial class WorkflowControl : ContentView
     {
+        private StackLayout attachmentStack, actionMode;
+        private ListView attachmentListWorkflow, WorkflowHistory;
+        private Artina.Button BtnSendRequest, BtnUpdateRequest, BtnEditRequest, BtnCancelRequest, BtnAction;
+        private CustomPicker ActionPicker;
+        private CustomEntry actionRemarks;
+        private Label EnableField, BusyField;
+
         /// <summary>
         /// Builds the layout in code; every named element starts hidden except the history
         /// container.
@@ -134,13 +141,7 @@ namespace LanleRa
             historyHeader.Children.Add(historyTitle);
             historyList.Header = historyHeader;
 
-            historyList.ItemTemplate = new DataTemplate(() =>
-            {
-                var cell = new TextCell();
-                cell.SetBinding(TextCell.TextProperty, "[Description]");
-                cell.SetBinding(TextCell.DetailProperty, "[ActionTakenOn]");
-                return cell;
-            });
+            historyList.ItemTemplate = new DataTemplate(new WorkflowItemTemplate().LoadDataTemplate);
 
             historyStack.Children.Add(historyList);
             rootGrid.Children.Add(historyStack);
@@ -183,12 +184,12 @@ namespace LanleRa
 
             // Hidden state holders
             var enableLabel = new Label();
-            enableLabel.SetBinding(VisualElement.IsEnabledProperty, "IsEnabled", BindingMode.OneWay);
+            enableLabel.SetBinding(VisualElement.IsEnabledProperty, "IsEnabled", BindingMode.TwoWay);
             enableLabel.IsVisible = false;
             rootGrid.Children.Add(enableLabel);
 
             var busyLabel = new Label();
-            busyLabel.SetBinding(VisualElement.IsEnabledProperty, "IsBusy", BindingMode.OneWay);
+            busyLabel.SetBinding(VisualElement.IsEnabledProperty, "IsBusy", BindingMode.TwoWay);
             busyLabel.IsVisible = false;
             rootGrid.Children.Add(busyLabel);
 

@@ -7,9 +7,8 @@ namespace LanleRa
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class WorkflowControl : ContentView
     {
-        public WorkflowControl()
+        private void InitializeAttachmentTemplate()
         {
-            InitializeComponent();
             // The template factory runs once per rendered row, so each row gets its own label,
             // button and Clicked subscription.
             attachmentListWorkflow.ItemTemplate = new DataTemplate(() =>

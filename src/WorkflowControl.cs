@@ -1,4 +1,3 @@
-using LanleRa.Resources.Strings;
 using UXDivers.Artina.Shared;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
-using FFImageLoading.Forms;
-using Plugin.FirebasePushNotification;
-using Rg.Plugins.Popup.Extensions;
 using UXDivers.Artina.Shared;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -21,6 +18,7 @@ namespace LanleRa {
         DataService _service;
         public WorkflowControl() {
             InitializeComponent();
+            InitializeAttachmentTemplate();
 
             // Replaces any tap handling on the lists with an empty recognizer, so tapping a row
             // does nothing.

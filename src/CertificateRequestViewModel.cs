@@ -1,0 +1,333 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Input;
+using LanleRa.Resx;
+using Xamarin.Forms;
+
+namespace LanleRa
+{
+    /// <summary>
+    /// Backs the certificate request form: a new request loads the employee's certificate types,
+    /// an opened one is loaded from the server and shown read-only until it is edited. The chosen
+    /// type brings its count, amount and the text the employee has to accept.
+    /// </summary>
+    public class CertificateRequestViewModel : ObservableObject
+    {
+        #region Private Instances
+        private bool _IsBusy;
+
+        private bool _IsEnabled;
+
+        private bool _IsNotValid;
+
+        private string _ValidationMessage;
+
+        private List<string> _CertificateTypeName;
+
+        private int _CertificateTypeIndex = -1;
+
+        private int _CertificateNo;
+
+        private string _CertificateToE;
+
+        private string _CertificateToA;
+
+        private string _Remarks;
+
+        private decimal _Amount;
+
+        private bool _TickAccept;
+
+        private string _AcceptText;
+
+        private string _ReturnToRootPage;
+
+        private string _ReturnToRequestPage;
+
+        private List<CertificateType> _certificateTypes = new List<CertificateType>();
+
+        private int _requestID;
+
+        private int _workflowID;
+
+        private DataService _service;
+
+        #endregion
+        #region Methodes
+        public ICommand SendRequestCommand { get; private set; }
+
+        #endregion
+        #region Properties
+
+        public bool IsBusy
+        {
+            get => _IsBusy;
+            set => SetProperty(ref _IsBusy, value);
+        }
+
+        public bool IsEnabled
+        {
+            get => _IsEnabled;
+            set => SetProperty(ref _IsEnabled, value);
+        }
+
+        public bool IsNotValid
+        {
+            get => _IsNotValid;
+            set => SetProperty(ref _IsNotValid, value);
+        }
+
+        public string ValidationMessage
+        {
+            get => _ValidationMessage;
+            set => SetProperty(ref _ValidationMessage, value);
+        }
+
+        public List<string> CertificateTypeName
+        {
+            get => _CertificateTypeName;
+            set => SetProperty(ref _CertificateTypeName, value);
+        }
+
+        /// <summary>
+        /// Choosing a type shows its count, amount and accept text, and asks for a new tick.
+        /// </summary>
+        public int CertificateTypeIndex
+        {
+            get => _CertificateTypeIndex;
+            set
+            {
+                if (SetProperty(ref _CertificateTypeIndex, value) && value >= 0 && value < _certificateTypes.Count)
+                {
+                    CertificateNo = _certificateTypes[value].CertificateCount;
+                    Amount = _certificateTypes[value].CerticateAmount;
+                    AcceptText = _certificateTypes[value].AcceptText;
+                    TickAccept = false;
+                }
+            }
+        }
+
+        public int CertificateNo
+        {
+            get => _CertificateNo;
+            set => SetProperty(ref _CertificateNo, value);
+        }
+
+        public string CertificateToE
+        {
+            get => _CertificateToE;
+            set => SetProperty(ref _CertificateToE, value);
+        }
+
+        public string CertificateToA
+        {
+            get => _CertificateToA;
+            set => SetProperty(ref _CertificateToA, value);
+        }
+
+        public string Remarks
+        {
+            get => _Remarks;
+            set => SetProperty(ref _Remarks, value);
+        }
+
+        public decimal Amount
+        {
+            get => _Amount;
+            set => SetProperty(ref _Amount, value);
+        }
+
+        public bool TickAccept
+        {
+            get => _TickAccept;
+            set => SetProperty(ref _TickAccept, value);
+        }
+
+        public string AcceptText
+        {
+            get => _AcceptText;
+            set => SetProperty(ref _AcceptText, value);
+        }
+
+        /// <summary>
+        /// Starts as False, which the page's hidden entry swallows; True sends the page back.
+        /// </summary>
+        public string ReturnToRootPage
+        {
+            get => _ReturnToRootPage;
+            set => SetProperty(ref _ReturnToRootPage, value);
+        }
+
+        public string ReturnToRequestPage
+        {
+            get => _ReturnToRequestPage;
+            set => SetProperty(ref _ReturnToRequestPage, value);
+        }
+
+        #endregion
+
+        public CertificateRequestViewModel() : base(true)
+        {
+            Initialize();
+            IsEnabled = true;
+            LoadData();
+        }
+
+        /// <summary>
+        /// An opened request. It is loaded before the constructor returns, so the page and its
+        /// workflow control bind to the stored values at once.
+        /// </summary>
+        public CertificateRequestViewModel(int requestID) : base(true)
+        {
+            Initialize();
+            IsEnabled = false;
+            _requestID = requestID;
+            _workflowID = AppSettings.workflowId;
+            try
+            {
+                SetTypes(_service.GetCertificateTypes(AppSettings.employeeNo).Result);
+                var result = _service.OpenCertificateRequest(requestID).Result;
+
+                CertificateTypeIndex = _certificateTypes.FindIndex(a => a.ID == result.CertificateTypeID);
+                // The stored request keeps the figures it was sent with.
+                CertificateNo = result.CertificateNo;
+                Amount = result.Amount;
+                TickAccept = result.TickAccept;
+                CertificateToE = result.CertificateToE;
+                CertificateToA = result.CertificateToA;
+                Remarks = result.Remarks;
+                if (result.workflowId > 0)
+                {
+                    _workflowID = result.workflowId;
+                }
+            }
+            catch (Exception)
+            {
+                Application.Current.MainPage.DisplayAlert("Input Error", AppResources.SomethingWentWrong, "OK");
+            }
+        }
+
+        private void Initialize()
+        {
+            _service = new DataService();
+            IsBusy = false;
+            IsNotValid = false;
+            ReturnToRootPage = bool.FalseString;
+            ReturnToRequestPage = bool.FalseString;
+            SendRequestCommand = new Command(SendRequest);
+        }
+
+        /// <summary>
+        /// Keeps the server's types for their IDs and figures, and shows their names in the
+        /// current language.
+        /// </summary>
+        private void SetTypes(List<CertificateType> types)
+        {
+            _certificateTypes = types ?? new List<CertificateType>();
+            if (Settings.LayoutDirectionService.LayoutDirection == UXDivers.Artina.Shared.LayoutDirection.LeftToRight)
+            {
+                CertificateTypeName = _certificateTypes.Select(a => a.EDescription).ToList();
+            }
+            else
+            {
+                CertificateTypeName = _certificateTypes.Select(a => a.ADescription).ToList();
+            }
+        }
+
+        private async void LoadData()
+        {
+            try
+            {
+                IsBusy = true;
+                SetTypes(await _service.GetCertificateTypes(AppSettings.employeeNo));
+            }
+            catch (Exception)
+            {
+                await Application.Current.MainPage.DisplayAlert("Input Error", AppResources.SomethingWentWrong, "OK");
+            }
+            finally
+            {
+                IsBusy = false;
+            }
+        }
+
+        /// <summary>
+        /// Checks the form; an empty result means it may be sent.
+        /// </summary>
+        private string Validate()
+        {
+            if (CertificateTypeIndex < 0)
+            {
+                return AppResources.ValidationCertificateType;
+            }
+            if (!string.IsNullOrWhiteSpace(AcceptText) && !TickAccept)
+            {
+                return AppResources.ValidationTickAccept;
+            }
+            return string.Empty;
+        }
+
+        /// <summary>
+        /// Sends a new request, or the edited one when the page opened a stored request (its ID
+        /// goes with it). The server answers blank when it stores the request, and only then does
+        /// the page leave; otherwise its answer is shown.
+        /// </summary>
+        private async void SendRequest()
+        {
+            ValidationMessage = Validate();
+            IsNotValid = ValidationMessage.Length > 0;
+            if (IsNotValid)
+            {
+                return;
+            }
+
+            try
+            {
+                IsBusy = true;
+                IsEnabled = false;
+                var certificateRequest = new Certificate
+                {
+                    ID = _requestID,
+                    EmployeeNo = AppSettings.employeeNo,
+                    CertificateTypeID = _certificateTypes[CertificateTypeIndex].ID,
+                    CertificateNo = CertificateNo,
+                    CertificateToE = CertificateToE,
+                    CertificateToA = CertificateToA,
+                    Remarks = Remarks,
+                    Amount = Amount,
+                    TickAccept = TickAccept,
+                    workflowId = _workflowID
+                };
+                var result = await _service.InsertCertificateRequest(certificateRequest);
+                IsBusy = false;
+
+                if (string.IsNullOrWhiteSpace(result))
+                {
+                    await Application.Current.MainPage.DisplayAlert("Message", AppResources.StringRequestSent, "OK");
+                    if (_requestID > 0)
+                    {
+                        ReturnToRequestPage = bool.TrueString;
+                    }
+                    else
+                    {
+                        ReturnToRootPage = bool.TrueString;
+                    }
+                }
+                else
+                {
+                    await Application.Current.MainPage.DisplayAlert("Input Error", result, "OK");
+                }
+            }
+            catch (Exception)
+            {
+                await Application.Current.MainPage.DisplayAlert("Input Error", AppResources.SomethingWentWrong, "OK");
+            }
+            finally
+            {
+                IsBusy = false;
+                IsEnabled = true;
+            }
+        }
+    }
+}

@@ -1,0 +1,260 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Input;
+using LanleRa.Resx;
+using Xamarin.Forms;
+
+namespace LanleRa
+{
+    /// <summary>
+    /// Backs the request to the HR department: a new request loads the service types, an opened
+    /// one is loaded from the server with its attachments and shown read-only until it is edited.
+    /// </summary>
+    public class OtherHumanResourceRequestViewModel : ObservableObject
+    {
+        #region Private Instances
+        private bool _IsBusy;
+
+        private bool _IsEnabled;
+
+        private bool _IsImportant;
+
+        private List<string> _RequestTypeIDName;
+
+        private int _RequestTypeIDIndex = -1;
+
+        private string _AdditionalInformation;
+
+        private string _Remarks;
+
+        private List<Attachment> _Attachments;
+
+        private string _ReturnToRootPage;
+
+        private string _ReturnToRequestPage;
+
+        private List<OtherHumanResourceType> _requestTypes = new List<OtherHumanResourceType>();
+
+        private int _requestID;
+
+        private int _workflowID;
+
+        private DataService _service;
+
+        #endregion
+        #region Methodes
+        public ICommand SendRequestCommand { get; private set; }
+
+        #endregion
+        #region Properties
+
+        public bool IsBusy
+        {
+            get => _IsBusy;
+            set => SetProperty(ref _IsBusy, value);
+        }
+
+        public bool IsEnabled
+        {
+            get => _IsEnabled;
+            set => SetProperty(ref _IsEnabled, value);
+        }
+
+        public bool IsImportant
+        {
+            get => _IsImportant;
+            set => SetProperty(ref _IsImportant, value);
+        }
+
+        public List<string> RequestTypeIDName
+        {
+            get => _RequestTypeIDName;
+            set => SetProperty(ref _RequestTypeIDName, value);
+        }
+
+        public int RequestTypeIDIndex
+        {
+            get => _RequestTypeIDIndex;
+            set => SetProperty(ref _RequestTypeIDIndex, value);
+        }
+
+        public string AdditionalInformation
+        {
+            get => _AdditionalInformation;
+            set => SetProperty(ref _AdditionalInformation, value);
+        }
+
+        public string Remarks
+        {
+            get => _Remarks;
+            set => SetProperty(ref _Remarks, value);
+        }
+
+        /// <summary>
+        /// The page adds photos to this list in place; it is never null.
+        /// </summary>
+        public List<Attachment> Attachments
+        {
+            get => _Attachments;
+            set => SetProperty(ref _Attachments, value);
+        }
+
+        /// <summary>
+        /// Starts as False, which the page's hidden entry swallows; True sends the page back.
+        /// </summary>
+        public string ReturnToRootPage
+        {
+            get => _ReturnToRootPage;
+            set => SetProperty(ref _ReturnToRootPage, value);
+        }
+
+        public string ReturnToRequestPage
+        {
+            get => _ReturnToRequestPage;
+            set => SetProperty(ref _ReturnToRequestPage, value);
+        }
+
+        #endregion
+
+        public OtherHumanResourceRequestViewModel() : base(true)
+        {
+            Initialize();
+            IsEnabled = true;
+            LoadData();
+        }
+
+        /// <summary>
+        /// An opened request. It is loaded before the constructor returns, so the page can size
+        /// its attachment list and the workflow control binds to the stored values at once.
+        /// </summary>
+        public OtherHumanResourceRequestViewModel(int requestID, int workflowID) : base(true)
+        {
+            Initialize();
+            IsEnabled = false;
+            _requestID = requestID;
+            _workflowID = workflowID;
+            try
+            {
+                SetTypes(_service.GetOtherHumanResourceTypes().Result);
+                var result = _service.OpenOtherHumanResourceRequest(requestID, workflowID).Result;
+
+                IsImportant = result.IsImportant;
+                RequestTypeIDIndex = _requestTypes.FindIndex(a => a.ID == result.RequestTypeID);
+                AdditionalInformation = result.AdditionalInformation;
+                Remarks = result.Remarks;
+                if (result.Attachments != null)
+                {
+                    Attachments = result.Attachments;
+                }
+            }
+            catch (Exception)
+            {
+                Application.Current.MainPage.DisplayAlert("Input Error", AppResources.SomethingWentWrong, "OK");
+            }
+        }
+
+        private void Initialize()
+        {
+            _service = new DataService();
+            IsBusy = false;
+            ReturnToRootPage = bool.FalseString;
+            ReturnToRequestPage = bool.FalseString;
+            Attachments = new List<Attachment>();
+            SendRequestCommand = new Command(SendRequest);
+        }
+
+        /// <summary>
+        /// Keeps the server's types for their IDs and shows their names in the current language.
+        /// </summary>
+        private void SetTypes(List<OtherHumanResourceType> types)
+        {
+            _requestTypes = types ?? new List<OtherHumanResourceType>();
+            if (Settings.LayoutDirectionService.LayoutDirection == UXDivers.Artina.Shared.LayoutDirection.LeftToRight)
+            {
+                RequestTypeIDName = _requestTypes.Select(a => a.EDescription).ToList();
+            }
+            else
+            {
+                RequestTypeIDName = _requestTypes.Select(a => a.ADescription).ToList();
+            }
+        }
+
+        private async void LoadData()
+        {
+            try
+            {
+                IsBusy = true;
+                SetTypes(await _service.GetOtherHumanResourceTypes());
+            }
+            catch (Exception)
+            {
+                await Application.Current.MainPage.DisplayAlert("Input Error", AppResources.SomethingWentWrong, "OK");
+            }
+            finally
+            {
+                IsBusy = false;
+            }
+        }
+
+        /// <summary>
+        /// Sends a new request, or the edited one when the page opened a stored request (its ID
+        /// goes with it). The page shows no validation line, so a missing type is told in an
+        /// alert. The server answers blank when it stores the request, and only then does the
+        /// page leave; otherwise its answer is shown.
+        /// </summary>
+        private async void SendRequest()
+        {
+            if (RequestTypeIDIndex < 0)
+            {
+                await Application.Current.MainPage.DisplayAlert("Input Error", AppResources.ValidationRequestType, "OK");
+                return;
+            }
+
+            try
+            {
+                IsBusy = true;
+                IsEnabled = false;
+                var humanResourceRequest = new OtherHumanResource
+                {
+                    ID = _requestID,
+                    EmployeeNo = AppSettings.employeeNo,
+                    RequestTypeID = _requestTypes[RequestTypeIDIndex].ID,
+                    IsImportant = IsImportant,
+                    AdditionalInformation = AdditionalInformation,
+                    Attachments = Attachments,
+                    Remarks = Remarks,
+                    workflowId = _workflowID
+                };
+                var result = await _service.InsertOtherHumanResourceRequest(humanResourceRequest);
+                IsBusy = false;
+
+                if (string.IsNullOrWhiteSpace(result))
+                {
+                    await Application.Current.MainPage.DisplayAlert("Message", AppResources.StringRequestSent, "OK");
+                    if (_requestID > 0)
+                    {
+                        ReturnToRequestPage = bool.TrueString;
+                    }
+                    else
+                    {
+                        ReturnToRootPage = bool.TrueString;
+                    }
+                }
+                else
+                {
+                    await Application.Current.MainPage.DisplayAlert("Input Error", result, "OK");
+                }
+            }
+            catch (Exception)
+            {
+                await Application.Current.MainPage.DisplayAlert("Input Error", AppResources.SomethingWentWrong, "OK");
+            }
+            finally
+            {
+                IsBusy = false;
+                IsEnabled = true;
+            }
+        }
+    }
+}
