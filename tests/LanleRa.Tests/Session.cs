@@ -1,0 +1,85 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using LanleRa.Phone;
+using Microsoft.AspNetCore.Builder;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace LanleRa.Tests
+{
+    /// <summary>
+    /// One run of the app on the phone stand-in against its own HR server on a free loopback port,
+    /// driven by the phone's commands.
+    /// </summary>
+    public sealed class Session : IDisposable
+    {
+        public WebApplication Server { get; }
+        public PhoneHost Phone { get; private set; }
+        public string DataFolder { get; }
+        public string Screen { get; private set; }
+
+        public Session(string photosFolder = null)
+        {
+            Server = HrServer.HrServerApp.Build(new[] { "--urls", "http://127.0.0.1:0" }, Path.Combine(AppContext.BaseDirectory, "seed.json"));
+            Server.StartAsync().GetAwaiter().GetResult();
+            DataFolder = Directory.CreateTempSubdirectory("lanlera-phone").FullName;
+            PhotosFolder = photosFolder;
+            StartPhone();
+        }
+
+        public string PhotosFolder { get; }
+
+        /// <summary>Starts the phone (again) on the same data folder, as a second start of the app.</summary>
+        public string StartPhone()
+        {
+            Phone = new PhoneHost();
+            Phone.Start(new PhoneOptions
+            {
+                CompanyCheckUrl = Server.Urls.First() + "/api/Company/validatecompany",
+                DataFolder = DataFolder,
+                PhotosFolder = PhotosFolder,
+            });
+            return Screen = Phone.Screen();
+        }
+
+        public void StopPhone() => Phone.Stop();
+
+        public string Do(string command) => Screen = Phone.Execute(command);
+
+        /// <summary>The number of the first item on the screen whose line holds the text.</summary>
+        public int Find(string text)
+        {
+            var match = Regex.Matches(Screen, @"\[(\d+)\] ([^\[\r\n]*)").FirstOrDefault(m => m.Groups[2].Value.Contains(text));
+            Assert.True(match != null, $"no item with \"{text}\" on the screen:\n{Screen}");
+            return int.Parse(match.Groups[1].Value);
+        }
+
+        public string Tap(string text) => Do($"tap {Find(text)}");
+
+        public string Type(string text, string value) => Do($"type {Find(text)} {value}");
+
+        public string SignInCompany(string code = "LANLERA")
+        {
+            Type("entry", code);
+            return Tap("button \"Login\"");
+        }
+
+        public string SignIn(string user = "1001", string password = "omar123")
+        {
+            SignInCompany();
+            Do($"type {Find("placeholder \"User name\"")} {user}");
+            Do($"type {Find("(password)")} {password}");
+            return Tap("button \"Login\"");
+        }
+
+        public void Dispose()
+        {
+            Phone?.Stop();
+            Server.StopAsync().GetAwaiter().GetResult();
+            Directory.Delete(DataFolder, true);
+        }
+    }
+}
