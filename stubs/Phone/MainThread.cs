@@ -83,16 +83,16 @@ namespace LanleRa.Phone
         }
 
         /// <summary>
-        /// Waits until nothing but timer work is queued, nothing runs, no async void method is pending and no work
-        /// has come for the settle time; gives up at the deadline.
+        /// Waits until nothing but timer work is queued, nothing runs, no async void method is pending (unless the app
+        /// waits for the user) and no work has come for the settle time; gives up at the deadline.
         /// </summary>
-        public void WaitIdle(TimeSpan settle, TimeSpan deadline)
+        public void WaitIdle(TimeSpan settle, TimeSpan deadline, Func<bool> waitsForUser)
         {
             lock (_gate)
             {
                 while (_clock.Elapsed < deadline)
                 {
-                    bool quiet = !_busy && Volatile.Read(ref _operations) <= 0 && _queue.All(item => item.Timer);
+                    bool quiet = !_busy && (Volatile.Read(ref _operations) <= 0 || waitsForUser()) && _queue.All(item => item.Timer);
                     if (quiet && _clock.Elapsed - _lastWork >= settle)
                     {
                         return;

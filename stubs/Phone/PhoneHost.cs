@@ -140,7 +140,8 @@ namespace LanleRa.Phone
             var deadline = _mainThread.Now + MaximumWait;
             do
             {
-                _mainThread.WaitIdle(Settle, deadline);
+                // An async void handler that awaits an open alert waits for the user, not for the app.
+                _mainThread.WaitIdle(Settle, deadline, () => _dialogs.Count > 0);
             }
             while (_mainThread.Invoke(() => Render().Changed) && _mainThread.Now < deadline);
             HasQuit |= _services.QuitRequested;
@@ -448,6 +449,7 @@ namespace LanleRa.Phone
             var shown = (Page)popup ?? path.LastOrDefault();
             if (shown == null)
             {
+                _items = screen.Items;
                 return ("(no page)" + Environment.NewLine, screen.Changed, screen.Items);
             }
             screen.Text.Append($"== {shown.GetType().Name}: \"{shown.Title}\"");
@@ -462,6 +464,11 @@ namespace LanleRa.Phone
             if (shown.IsBusy)
             {
                 screen.Text.Append(" (busy)");
+            }
+            // The platform lays the app out in the direction the app chose through the Grial kit.
+            if (DependencyService.Get<UXDivers.Artina.Shared.ILayoutDirectionServiceLocator>(DependencyFetchTarget.GlobalInstance)?.Service.LayoutDirection == UXDivers.Artina.Shared.LayoutDirection.RightToLeft)
+            {
+                screen.Text.Append(" (right to left)");
             }
             screen.Text.AppendLine(" ==");
             if (popup == null)

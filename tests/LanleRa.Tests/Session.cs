@@ -77,6 +77,12 @@ namespace LanleRa.Tests
 
         public void Dispose()
         {
+            // The culture lives in the process, not in the app: the next session starts in English.
+            if (Settings.CultureService.CurrentCulture.Name != "en")
+            {
+                Xamarin.Forms.Device.BeginInvokeOnMainThread(() => Settings.SetCulture("en"));
+                Phone.RunUntilIdle();
+            }
             Phone?.Stop();
             Server.StopAsync().GetAwaiter().GetResult();
             Directory.Delete(DataFolder, true);
