@@ -172,12 +172,12 @@ namespace LanleRa
         }
         private async void ReturnToRequestPage(object sender, TextChangedEventArgs e)
         {
-            // Same first-change guard; this page is removed before pushing EmployeeRequests so
+            // Same first-change guard; this page is removed once EmployeeRequests is pushed so
             // Back does not return to it.
             if (!firstTimeRequest)
             {
-                Navigation.RemovePage(this);
                 await Navigation.PushAsync(new EmployeeRequests());
+                Navigation.RemovePage(this);
             }
             firstTimeRequest = false;
         }

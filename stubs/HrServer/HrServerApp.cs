@@ -145,7 +145,9 @@ namespace HrServer
             Get(ess, "otherHumanResourceTypes", () => store.Seed.OtherHumanResourceTypes);
             ess.MapGet("openOtherHumanResourceRequest", (int requestId) => Open(32, requestId));
             Post<OtherHumanResource>(ess, "insertOtherHumanResourceRequest", (model, _) => Answer(store.Submit(model), model));
-            Post<TrxAttendance>(ess, "insertAttendance", (model, _) => Answer(store.Submit(model), model));
+            // The app takes any JSON answer of insertAttendance for a stored punch, so a refusal is answered in plain text.
+            Post<TrxAttendance>(ess, "insertAttendance", (model, _) => store.Submit(model) is string error
+                ? Results.Content(error, "text/plain", Encoding.UTF8, StatusCodes.Status400BadRequest) : Json(model));
 
             // Inquiries.
             Post<SalarySlip>(ess, "getSalarySlipInformation", (query, _) => Json(store.SlipOf(query)));

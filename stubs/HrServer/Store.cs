@@ -398,11 +398,15 @@ namespace HrServer
             }
             if (m.IsLeaveExtension)
             {
-                var extended = Requests.FirstOrDefault(r => r.Type == 1 && r.EmployeeNo == e.No && r.ApplicationNo == m.LeaveExtensionNo && r.Status == Approved);
+                // The app shows the extended leave's number and does not let it be typed: without one, the approved
+                // leave that ends just before DateFrom is the one extended.
+                var extended = Requests.FirstOrDefault(r => r.Type == 1 && r.EmployeeNo == e.No && r.Status == Approved
+                    && (m.LeaveExtensionNo != 0 ? r.ApplicationNo == m.LeaveExtensionNo : ReturnDate(r.To.Value) == m.DateFrom));
                 if (extended == null)
                 {
-                    return $"Approved leave no. {m.LeaveExtensionNo} was not found";
+                    return m.LeaveExtensionNo != 0 ? $"Approved leave no. {m.LeaveExtensionNo} was not found" : "No approved leave ends just before this one";
                 }
+                m.LeaveExtensionNo = extended.ApplicationNo;
                 if (ReturnDate(extended.To.Value) != m.DateFrom)
                 {
                     return $"An extension must start on {ReturnDate(extended.To.Value):dd/MM/yyyy}";
@@ -575,20 +579,17 @@ namespace HrServer
             {
                 return "Please choose a certificate type";
             }
-            m.Amount = type.CerticateAmount * m.CertificateNo;
+            // The form shows CertificateNo (the copies still allowed, from certificateTypes) and the type's amount, and
+            // lets the employee change neither: a request is one copy at that amount.
+            m.Amount = type.CerticateAmount;
             m.CertificateTypeName = Names(type.EDescription, type.ADescription);
-            d.Days = m.CertificateNo;
+            d.Days = 1;
             d.SubTypeID = type.ID;
             d.SubTypeE = type.EDescription;
             d.SubTypeA = type.ADescription;
-            var left = CertificatesLeft(e.No, type, excludeWorkflow);
-            if (m.CertificateNo < 1)
+            if (CertificatesLeft(e.No, type, excludeWorkflow) < 1)
             {
-                return "Please enter the number of copies";
-            }
-            if (m.CertificateNo > left)
-            {
-                return $"You may ask for {Math.Max(left, 0)} more copies of this certificate this year";
+                return "You may ask for no more copies of this certificate this year";
             }
             return !string.IsNullOrEmpty(type.AcceptText) && !m.TickAccept ? "Please accept the terms" : null;
         }
@@ -798,14 +799,17 @@ namespace HrServer
             return true;
         }
 
-        /// <summary>Approve, reject or return (the app sends "Return" for "Returned") by the approver whose step is pending.</summary>
+        /// <summary>
+        /// Approve, reject or return by the approver whose step is pending; the action is the English display value of
+        /// workflowStatusAction ("Approved", "Rejected"), but "Return" for "Returned".
+        /// </summary>
         public bool Confirm(int userId, int workflowId, string action, string remarks)
         {
             int status = (action ?? "").Trim().ToLowerInvariant() switch
             {
-                "approve" or "approved" => Approved,
-                "reject" or "rejected" => Rejected,
-                "return" or "returned" => Returned,
+                "approved" => Approved,
+                "rejected" => Rejected,
+                "return" => Returned,
                 _ => 0
             };
             var r = ByWorkflow(workflowId);
@@ -829,8 +833,8 @@ namespace HrServer
         }
 
         /// <summary>
-        /// "request": the requests sent by employee userID (the app passes the employee number); "incoming": the requests
-        /// routed to user userID. selectedStatus 0 keeps the open ones (awaiting the approver), 1 the closed ones, any other all.
+        /// "request": the requests sent by employee userID (the app passes the employee number), where selectedStatus 0 keeps
+        /// the open ones, 1 the closed ones, any other all; "incoming": the requests waiting for the approval of user userID.
         /// </summary>
         public List<StoredRequest> List(string kind, int userID, int selectedStatus)
         {
@@ -838,11 +842,7 @@ namespace HrServer
             if (kind == "incoming")
             {
                 var user = ByUser(userID);
-                list = Requests.Where(r => user != null && r.Steps.Any(s => s.Approver && s.EmployeeNo == user.No));
-                if (selectedStatus == 0 || selectedStatus == 1)
-                {
-                    list = list.Where(r => (PendingStep(r)?.EmployeeNo == user.No) == (selectedStatus == 0));
-                }
+                list = Requests.Where(r => user != null && PendingStep(r)?.EmployeeNo == user.No);
             }
             else
             {
