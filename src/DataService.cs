@@ -642,7 +642,8 @@ namespace LanleRa
             }
             catch (Exception)
             {
-                return new SickLeave();
+                model.Message = "Something went wrong, please try again";
+                return model;
             }
         }
 
@@ -1084,7 +1085,8 @@ namespace LanleRa
             }
             catch (Exception)
             {
-                return new OtherLeave();
+                model.Message = "Something went wrong, please try again";
+                return model;
             }
         }
 

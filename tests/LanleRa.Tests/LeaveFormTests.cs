@@ -1,0 +1,316 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
+using HrServer;
+using Microsoft.Extensions.DependencyInjection;
+using Xunit;
+
+namespace LanleRa.Tests
+{
+    /// <summary>
+    /// The annual, sick and other leave forms with their calculation popups and attachments, run from the
+    /// dashboard on the phone against the HR server; then the server's leave rules they rest on.
+    /// </summary>
+    public class LeaveFormTests
+    {
+        private const string Sent = "alert \"Message\": \"The request has been sent successfully\"";
+
+        /// <summary>Two tiny PNG photos (a red and a blue pixel).</summary>
+        private static readonly byte[][] Pngs =
+        {
+            Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC"),
+            Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGNgYPgPAAEDAQAIicLsAAAAAElFTkSuQmCC")
+        };
+
+        private static Store StoreOf(Session session) => session.Server.Services.GetRequiredService<Store>();
+
+        /// <summary>A folder with the two photos, for the camera and gallery of the phone.</summary>
+        private static string Photos()
+        {
+            var folder = Directory.CreateTempSubdirectory("lanlera-photos").FullName;
+            File.WriteAllBytes(Path.Combine(folder, "red.png"), Pngs[0]);
+            File.WriteAllBytes(Path.Combine(folder, "blue.png"), Pngs[1]);
+            return folder;
+        }
+
+        private static void Pick(Session session, string picker, string item) =>
+            session.Do($"pick {session.Find($"picker \"{picker}\"")} {item}");
+
+        /// <summary>Sets the date picker that follows a label.</summary>
+        private static void Date(Session session, string label, string value) =>
+            session.Do($"date {session.Find($"label \"{label}\"") + 1} {value}");
+
+        /// <summary>The text of the label that follows a caption (a figure of a popup).</summary>
+        private static string Value(Session session, string caption)
+        {
+            var match = Regex.Match(session.Screen, $"label \"{caption}\"\\r?\\n\\[\\d+\\] label \"([^\"]*)\"");
+            Assert.True(match.Success, $"no \"{caption}\" figure on the screen:\n{session.Screen}");
+            return match.Groups[1].Value;
+        }
+
+        /// <summary>The item number of the n-th item (from 0) whose line holds the text.</summary>
+        private static int Nth(Session session, string text, int n) =>
+            int.Parse(Regex.Matches(session.Screen, @"\[(\d+)\] ([^\r\n]*)").Where(m => m.Groups[2].Value.Contains(text)).ElementAt(n).Groups[1].Value);
+
+        private static void AddPhoto(Session session, string source)
+        {
+            session.Tap("button \"Select\"");
+            session.Do("answer " + source);
+        }
+
+        /// <summary>Taps View of the n-th attachment and reads the file the phone saved.</summary>
+        private static byte[] ViewAttachment(Session session, int n)
+        {
+            session.Do($"tap {Nth(session, "button \"View\"", n)}");
+            return File.ReadAllBytes(Regex.Match(session.Screen, @"file saved ([^\r\n]*)").Groups[1].Value);
+        }
+
+        private static void Calculate(Session session, string error = null)
+        {
+            session.Tap("button \"Calculate leave\"");
+            if (error != null)
+            {
+                Assert.Contains($"alert \"Input Error\": \"{error}", session.Screen);
+                session.Do("answer 1");
+            }
+        }
+
+        /// <summary>Sends the form, reads the answer, lands on the dashboard and answers the stored request.</summary>
+        private static StoredRequest Send(Session session)
+        {
+            session.Tap("button \"Send request\"");
+            Assert.Contains(Sent, session.Screen);
+            session.Do("answer 1");
+            Assert.Contains("== DashboardPage", session.Screen);
+            return StoreOf(session).Requests.Last();
+        }
+
+        /// <summary>Opens My requests and checks that the request is listed with its type.</summary>
+        private static void AssertListed(Session session, StoredRequest request, string type)
+        {
+            session.Do("menu");
+            session.Tap("My requests");
+            int number = session.Find($"label \"{request.ApplicationNo}\"");
+            Assert.Contains($"[{number + 4}] label \"{type}\"", session.Screen);
+        }
+
+        /// <summary>My requests opens a request a moment after the tap; waits for its page.</summary>
+        private static void OpenFromMyRequests(Session session, int applicationNo, string page)
+        {
+            session.Do($"tap {session.Find($"label \"{applicationNo}\"") + 9}");
+            for (int i = 0; i < 20 && !session.Screen.Contains($"== {page}"); i++)
+            {
+                Thread.Sleep(250);
+                session.Do("show");
+            }
+            Assert.Contains($"== {page}", session.Screen);
+        }
+
+        private static double Days(string text) => double.Parse(text.Split(' ')[0], System.Globalization.CultureInfo.InvariantCulture);
+
+        [Fact]
+        public void AnnualLeaveIsCalculatedSentAndListed()
+        {
+            using var session = new Session();
+            session.SignIn();
+            session.Tap("button \"Annual leave request\"");
+            // The seed's setup rules ask for a date range and offer the year-end balance and a delegated employee.
+            Assert.DoesNotContain("Number of days", session.Screen);
+            Assert.Contains("label \"Use full year balance\"", session.Screen);
+            Date(session, "Date from", "2027-03-21");
+            Date(session, "Date to", "2027-05-31");
+            Calculate(session, "Requested days exceed the balance (");
+            Date(session, "Date from", "2027-03-07");
+            Date(session, "Date to", "2027-03-16");
+            Calculate(session);
+            // 7 to 16 March 2027: Eid (9 to 11 March), a Friday and a Saturday leave five working days.
+            Assert.Contains("== CalculateAnnualLeavePopup", session.Screen);
+            Assert.Equal("04/03/2027", Value(session, "Last working day"));
+            Assert.Equal("16/03/2027", Value(session, "Leave ends on"));
+            Assert.Equal("17/03/2027", Value(session, "Resumption date"));
+            Assert.Equal("2 Days", Value(session, "Weekly holidays"));
+            Assert.Equal("3 Days", Value(session, "Official holidays"));
+            Assert.Equal("5 Days", Value(session, "Paid days"));
+            Assert.Equal(Days(Value(session, "Balance as of leave start")) - 5, Days(Value(session, "Remaining balance")), 2);
+            Assert.Equal("1500", Value(session, "Leave amount"));
+            Assert.DoesNotContain("Balance as of leave end", session.Screen);
+            session.Tap("button \"Close\"");
+            Pick(session, "Delegated employee", "Lina Samir Nasser");
+            session.Type("placeholder \"Mobile\"", "0501112233");
+            var request = Send(session);
+            var model = (AnnualLeave)request.Model;
+            Assert.Equal((1, 5d, new DateTime(2027, 3, 16), 1002, "0501112233"), (request.Type, request.Days, request.To.Value, model.DelegatedEmployeeNo, model.Mobile));
+            AssertListed(session, request, "Annual Leave");
+        }
+
+        [Fact]
+        public void SickLeaveIsCalculatedSentAndUpdatedFromMyRequests()
+        {
+            using var session = new Session(Photos());
+            session.SignIn();
+            session.Tap("button \"Sick leave\"");
+            Calculate(session, "Please enter the number of days");
+            session.Type("placeholder \"Number of days\"", "4");
+            Date(session, "Date from", "2027-02-18");
+            Calculate(session);
+            // Thursday to Sunday: the Friday and Saturday are not consumed.
+            Assert.Equal("2 Days", Value(session, "Days consumed"));
+            Assert.Equal("17/02/2027", Value(session, "Last working day"));
+            Assert.Equal("21/02/2027", Value(session, "Leave ends on"));
+            Assert.Equal("22/02/2027", Value(session, "Resumption date"));
+            session.Tap("button \"Close\"");
+            AddPhoto(session, "Gallery");
+            var request = Send(session);
+            Assert.Single(((SickLeave)request.Model).Attachments);
+            AssertListed(session, request, "Sick Leave");
+            OpenFromMyRequests(session, request.ApplicationNo, "SickLeaveRequest");
+            Assert.Contains("entry \"4\" (disabled)", session.Screen);
+            Assert.Contains("label \"SickLeave_", session.Screen);
+            session.Tap("button \"Edit request\"");
+            session.Type("entry \"4\"", "3");
+            session.Tap("button \"Update request\"");
+            Assert.Contains(Sent, session.Screen);
+            session.Do("answer 1");
+            Assert.Contains("== EmployeeRequests", session.Screen);
+            Assert.Equal(1d, request.Days);
+            session.Do("back");
+            Assert.Contains("== EmployeeRequests", session.Screen);
+        }
+
+        [Fact]
+        public void OtherLeaveIsCalculatedAndSentWithoutItsDeletedAttachment()
+        {
+            using var session = new Session(Photos());
+            session.SignIn();
+            session.Tap("button \"Other leave\"");
+            Calculate(session, "Please select the leave type");
+            Pick(session, "Leave type", "Marriage leave");
+            Assert.Contains($"[{session.Find("label \"Entitlement\"") + 1}] label \"5\"", session.Screen);
+            Date(session, "Date from", "2027-02-01");
+            Date(session, "Date to", "2027-02-10");
+            Calculate(session, "Requested days exceed the balance (5 days)");
+            Date(session, "Date to", "2027-02-07");
+            Calculate(session);
+            Assert.Equal("5 Days", Value(session, "Days consumed"));
+            Assert.Equal("08/02/2027", Value(session, "Resumption date"));
+            Assert.Equal("5 Days", Value(session, "Balance as of leave start"));
+            session.Tap("button \"Close\"");
+            AddPhoto(session, "Camera");
+            session.Tap("button \"Delete\"");
+            Assert.Contains("button \"Recover\"", session.Screen);
+            Assert.DoesNotContain("button \"Delete\"", session.Screen);
+            var request = Send(session);
+            var model = (OtherLeave)request.Model;
+            Assert.Equal((31, 5d), (model.LeaveTypeID, request.Days));
+            Assert.Empty(model.Attachments);
+            AssertListed(session, request, "Other Leave");
+        }
+
+        [Fact]
+        public void AttachmentsAreViewedDeletedRecoveredAndOnlyTheKeptOnesSent()
+        {
+            using var session = new Session(Photos());
+            session.SignIn();
+            session.Tap("button \"Annual leave request\"");
+            Date(session, "Date from", "2027-02-14");
+            Date(session, "Date to", "2027-02-15");
+            AddPhoto(session, "Camera");
+            AddPhoto(session, "Gallery");
+            Assert.Contains("list (2 rows)", session.Screen);
+            var first = ViewAttachment(session, 0);
+            var second = ViewAttachment(session, 1);
+            Assert.NotEqual(first, second);
+            Assert.Contains(Pngs, png => png.SequenceEqual(second));
+            session.Do($"tap {Nth(session, "button \"Delete\"", 0)}");
+            Assert.Equal(1, Regex.Matches(session.Screen, "button \"Recover\"").Count);
+            Assert.Equal(1, Regex.Matches(session.Screen, "button \"Delete\"").Count);
+            session.Tap("button \"Recover\"");
+            Assert.Equal(2, Regex.Matches(session.Screen, "button \"Delete\"").Count);
+            session.Do($"tap {Nth(session, "button \"Delete\"", 0)}");
+            var request = Send(session);
+            Assert.Equal(second, ((AnnualLeave)request.Model).Attachments.Single().AttachmentByte);
+            AssertListed(session, request, "Annual Leave");
+            OpenFromMyRequests(session, request.ApplicationNo, "AnnualLeaveRequest");
+            Assert.Equal(1, Regex.Matches(session.Screen, "button \"View\"").Count);
+            Assert.Equal(second, ViewAttachment(session, 0));
+            // My requests forgets the opened request (AppSettings.workflowId), which outlives the session.
+            session.Do("back");
+            Assert.Contains("== EmployeeRequests", session.Screen);
+        }
+
+        [Fact]
+        public void AnnualSetupRulesDecideTheFieldsAndTheChecks()
+        {
+            using var session = new Session();
+            var rule = StoreOf(session).Seed.LeaveRule;
+            (rule.NoOfDays, rule.FromTo, rule.AllowUsingYearEndBalanceESS) = (true, false, false);
+            (rule.HidePaymentDetailFromESS, rule.RequireMobileInESS, rule.RequireDelegatedEmployee) = (true, true, true);
+            session.SignIn();
+            session.Tap("button \"Annual leave request\"");
+            Assert.DoesNotContain("Date to", session.Screen);
+            Assert.DoesNotContain("Use full year balance", session.Screen);
+            session.Type("placeholder \"Number of days\"", "five");
+            Calculate(session, "Please enter the number of days");
+            Assert.Contains("label \"Please enter the number of days\"", session.Screen);
+            session.Type("entry \"five\"", "5");
+            Calculate(session, "Please select the delegated employee");
+            Pick(session, "Delegated employee", "2");
+            Calculate(session, "Please enter your mobile number");
+            session.Type("placeholder \"Mobile\"", "0501112233");
+            Date(session, "Date from", "2027-03-07");
+            Calculate(session);
+            // Five working days from 7 March 2027 run past Eid (9 to 11 March) and a weekend.
+            Assert.Equal("16/03/2027", Value(session, "Leave ends on"));
+            Assert.Equal("3 Days", Value(session, "Official holidays"));
+            Assert.DoesNotContain("Leave amount", session.Screen);
+            // The popup stack outlives the session: the next one must not start under this popup.
+            session.Tap("button \"Close\"");
+        }
+
+        [Fact]
+        public void ACalculationTheServerDoesNotAnswerSaysSo()
+        {
+            using var session = new Session();
+            session.SignIn();
+            session.Tap("button \"Other leave\"");
+            Pick(session, "Leave type", "Marriage leave");
+            session.Server.StopAsync().GetAwaiter().GetResult();
+            Calculate(session, "Something went wrong, please try again");
+            Assert.DoesNotContain("Popup", session.Screen);
+            session.Do("back");
+            session.Tap("button \"Sick leave\"");
+            session.Type("placeholder \"Number of days\"", "2");
+            Calculate(session, "Something went wrong, please try again");
+            Assert.DoesNotContain("Popup", session.Screen);
+        }
+
+        [Fact]
+        public void TheServerRefusesLeaveBeyondTheBalanceOrOnWrongDates()
+        {
+            var store = new Store(Path.Combine(AppContext.BaseDirectory, "seed.json"));
+            DateTime Day(int month, int day, int year = 2027) => new DateTime(year, month, day);
+            var annual = new AnnualLeave { EmployeeNo = 1001, DateFrom = Day(3, 21), DateTo = Day(4, 30), UseFullYearBalance = true };
+            Assert.Null(store.Calculate(annual));
+            store.Seed.LeaveRule.AllowUsingYearEndBalanceESS = false;
+            Assert.Equal("The year-end balance may not be used", store.Calculate(annual));
+            var pending = store.Requests.Single(r => r.EmployeeNo == 1001 && r.Type == 1 && r.From == Day(1, 10));
+            Assert.Equal($"The dates overlap with request no. {pending.ApplicationNo}",
+                store.Calculate(new AnnualLeave { EmployeeNo = 1001, DateFrom = Day(1, 14), DateTo = Day(1, 17) }));
+            Assert.Equal("Requested days exceed the balance (15 days)", store.Calculate(new SickLeave { EmployeeNo = 1001, DateFrom = Day(2, 1), TotalNoOfDays = 25 }));
+            Assert.Equal("Date To must be after Date From", store.Calculate(new OtherLeave { EmployeeNo = 1001, LeaveTypeID = 31, DateFrom = Day(2, 3), DateTo = Day(2, 1) }));
+            Assert.Equal("The chosen days are all holidays", store.Calculate(new OtherLeave { EmployeeNo = 1001, LeaveTypeID = 31, DateFrom = Day(3, 9), DateTo = Day(3, 13) }));
+            Assert.Equal("This leave type does not apply to the employee", store.Calculate(new OtherLeave { EmployeeNo = 1001, LeaveTypeID = 34, DateFrom = Day(2, 1), DateTo = Day(2, 1) }));
+            // An extension continues the approved leave that ends just before it (9 to 20 August 2026, back on the 23rd).
+            var approved = store.Requests.Single(r => r.EmployeeNo == 1001 && r.Type == 1 && r.From == Day(8, 9, 2026));
+            var extension = new AnnualLeave { EmployeeNo = 1001, DateFrom = Day(8, 23, 2026), DateTo = Day(8, 24, 2026), IsLeaveExtension = true };
+            Assert.Null(store.Calculate(extension));
+            Assert.Equal(approved.ApplicationNo, extension.LeaveExtensionNo);
+            extension.DateTo = Day(9, 1, 2026);
+            Assert.Equal("An extension may not exceed 5 days", store.Calculate(extension));
+            Assert.Equal("No approved leave ends just before this one",
+                store.Calculate(new AnnualLeave { EmployeeNo = 1001, DateFrom = Day(8, 30, 2026), DateTo = Day(8, 30, 2026), IsLeaveExtension = true }));
+        }
+    }
+}
