@@ -38,11 +38,13 @@ namespace LanleRa
         }
 
         /// <summary>
-        /// A tile opens a new page of its InnerPage type over the dashboard.
+        /// A tile opens a new page of its InnerPage type over the dashboard; a request form opened
+        /// from a tile is a new request, whatever request was opened before.
         /// </summary>
         async void OnTileClicked(object sender, EventArgs e)
         {
             var tile = (sender as Button).CommandParameter as Dashboard;
+            AppSettings.workflowId = 0;
             await Navigation.PushAsync((Page)Activator.CreateInstance(tile.InnerPage));
         }
     }
