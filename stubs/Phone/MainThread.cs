@@ -1,7 +1,9 @@
 // Stand-in for the Android platform's main (UI) thread and its looper: one thread runs all posted work in order.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Diagnostics.Tracing;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -22,9 +24,11 @@ namespace LanleRa.Phone
         private bool _busy;
         private int _operations;
         private bool _stopped;
+        private readonly DelayWatch _delays;
 
         public MainThread()
         {
+            _delays = new DelayWatch(this);
             _thread = new Thread(Loop) { IsBackground = true, Name = "main" };
             _thread.Start();
         }
@@ -84,7 +88,8 @@ namespace LanleRa.Phone
 
         /// <summary>
         /// Waits until nothing but timer work is queued, nothing runs, no async void method is pending (unless the app
-        /// waits for the user) and no work has come for the settle time; gives up at the deadline.
+        /// waits for the user), no task or delay that the main thread began is pending and no work has come for the settle
+        /// time; gives up at the deadline.
         /// </summary>
         public void WaitIdle(TimeSpan settle, TimeSpan deadline, Func<bool> waitsForUser)
         {
@@ -92,7 +97,8 @@ namespace LanleRa.Phone
             {
                 while (_clock.Elapsed < deadline)
                 {
-                    bool quiet = !_busy && (Volatile.Read(ref _operations) <= 0 || waitsForUser()) && _queue.All(item => item.Timer);
+                    bool quiet = !_busy && (Volatile.Read(ref _operations) <= 0 || waitsForUser()) && _queue.All(item => item.Timer)
+                        && !_delays.Pending(_clock.Elapsed);
                     if (quiet && _clock.Elapsed - _lastWork >= settle)
                     {
                         return;
@@ -111,6 +117,7 @@ namespace LanleRa.Phone
                 _stopped = true;
                 Monitor.PulseAll(_gate);
             }
+            _delays.Dispose();
         }
 
         private void Enqueue(SendOrPostCallback callback, object state, bool timer)
@@ -129,6 +136,7 @@ namespace LanleRa.Phone
         private void Loop()
         {
             SetSynchronizationContext(this);
+            DelayWatch.Origin.Value = this;
             while (true)
             {
                 (SendOrPostCallback Callback, object State, bool Timer) item;
@@ -166,6 +174,55 @@ namespace LanleRa.Phone
                             _lastWork = _clock.Elapsed;
                         }
                         Monitor.PulseAll(_gate);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// The tasks (Task.Run) and Task.Delay waits begun by work that flows from this main thread, as a handler's Task.Run that
+        /// waits, then posts back: the phone waits for them, as a real phone shows what they post when it comes. The runtime
+        /// reports them as task events; a cancelled delay is never reported as ended, so one counts for ten seconds at most.
+        /// </summary>
+        private sealed class DelayWatch : EventListener
+        {
+            public static readonly AsyncLocal<MainThread> Origin = new AsyncLocal<MainThread>();
+            private static readonly TimeSpan Longest = TimeSpan.FromSeconds(10);
+            private readonly ConcurrentDictionary<int, TimeSpan> _begun = new ConcurrentDictionary<int, TimeSpan>();
+            private readonly MainThread _owner;
+
+            public DelayWatch(MainThread owner)
+            {
+                _owner = owner;
+            }
+
+            public bool Pending(TimeSpan now) => _begun.Values.Any(begun => now - begun < Longest);
+
+            protected override void OnEventSourceCreated(EventSource source)
+            {
+                if (source.Name == "System.Threading.Tasks.TplEventSource")
+                {
+                    EnableEvents(source, EventLevel.Informational, (EventKeywords)8); // AsyncCausalityOperation
+                }
+            }
+
+            protected override void OnEventWritten(EventWrittenEventArgs e)
+            {
+                if (_owner == null || e.Payload == null || e.Payload.Count < 2 || !(e.Payload[0] is int task))
+                {
+                    return;
+                }
+                if (e.EventName == "TraceOperationBegin" && e.Payload[1] is string name && (name == "Task.Delay" || name.StartsWith("Task: "))
+                    && Origin.Value == _owner)
+                {
+                    _begun[task] = _owner._clock.Elapsed;
+                }
+                else if (e.EventName == "TraceOperationEnd" && _begun.TryRemove(task, out _))
+                {
+                    lock (_owner._gate)
+                    {
+                        _owner._lastWork = _owner._clock.Elapsed;
+                        Monitor.PulseAll(_owner._gate);
                     }
                 }
             }
