@@ -25,10 +25,12 @@ namespace LanleRa.Phone
         private int _operations;
         private bool _stopped;
         private readonly DelayWatch _delays;
+        private readonly NetworkWatch _network;
 
         public MainThread()
         {
             _delays = new DelayWatch(this);
+            _network = new NetworkWatch(this);
             _thread = new Thread(Loop) { IsBackground = true, Name = "main" };
             _thread.Start();
         }
@@ -98,7 +100,7 @@ namespace LanleRa.Phone
                 while (_clock.Elapsed < deadline)
                 {
                     bool quiet = !_busy && (Volatile.Read(ref _operations) <= 0 || waitsForUser()) && _queue.All(item => item.Timer)
-                        && !_delays.Pending(_clock.Elapsed);
+                        && !_delays.Pending(_clock.Elapsed) && _network.InFlight == 0;
                     if (quiet && _clock.Elapsed - _lastWork >= settle)
                     {
                         return;
@@ -118,6 +120,7 @@ namespace LanleRa.Phone
                 Monitor.PulseAll(_gate);
             }
             _delays.Dispose();
+            _network.Dispose();
         }
 
         private void Enqueue(SendOrPostCallback callback, object state, bool timer)
@@ -175,6 +178,69 @@ namespace LanleRa.Phone
                         }
                         Monitor.PulseAll(_gate);
                     }
+                }
+            }
+        }
+
+        /// <summary>
+        /// The HTTP requests in flight: the app shows what they bring when it comes (e.g. a list page loaded by a task nobody
+        /// awaits), so the phone is not idle while one is on its way.
+        /// </summary>
+        private sealed class NetworkWatch : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>, IDisposable
+        {
+            private readonly MainThread _owner;
+            private readonly List<IDisposable> _subscriptions = new List<IDisposable>();
+            private int _inFlight;
+
+            public NetworkWatch(MainThread owner)
+            {
+                _owner = owner;
+                _subscriptions.Add(DiagnosticListener.AllListeners.Subscribe(this));
+            }
+
+            public int InFlight => Volatile.Read(ref _inFlight);
+
+            public void OnNext(DiagnosticListener listener)
+            {
+                if (listener.Name == "HttpHandlerDiagnosticListener")
+                {
+                    lock (_subscriptions)
+                    {
+                        _subscriptions.Add(listener.Subscribe(this));
+                    }
+                }
+            }
+
+            public void OnNext(KeyValuePair<string, object> value)
+            {
+                if (value.Key == "System.Net.Http.HttpRequestOut.Start")
+                {
+                    Interlocked.Increment(ref _inFlight);
+                }
+                else if (value.Key == "System.Net.Http.HttpRequestOut.Stop")
+                {
+                    Interlocked.Decrement(ref _inFlight);
+                    lock (_owner._gate)
+                    {
+                        _owner._lastWork = _owner._clock.Elapsed;
+                        Monitor.PulseAll(_owner._gate);
+                    }
+                }
+            }
+
+            public void OnCompleted()
+            {
+            }
+
+            public void OnError(Exception error)
+            {
+            }
+
+            public void Dispose()
+            {
+                lock (_subscriptions)
+                {
+                    _subscriptions.ForEach(subscription => subscription.Dispose());
                 }
             }
         }
