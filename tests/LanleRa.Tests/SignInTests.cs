@@ -85,6 +85,20 @@ namespace LanleRa.Tests
         }
 
         [Fact]
+        public void StoredLoginOrCompanyThatTheServerRefusesOpensTheirLogin()
+        {
+            using var session = new Session();
+            var store = session.Server.Services.GetRequiredService<Store>();
+            session.SignIn();
+            session.StopPhone();
+            store.Seed.Employees.Single(e => e.No == 1001).Password = "changed";
+            Assert.Contains("EmployeeLoginPage", session.StartPhone());
+            session.StopPhone();
+            store.Seed.Companies.Single().CompanyIdentification = "OTHER";
+            Assert.Contains("CompanyLoginPage", session.StartPhone());
+        }
+
+        [Fact]
         public void DashboardShowsTheSiteMapTilesAndSwitchesLanguage()
         {
             using var session = new Session();
