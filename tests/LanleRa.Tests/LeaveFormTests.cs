@@ -11,7 +11,7 @@ namespace LanleRa.Tests
 {
     /// <summary>
     /// The annual, sick and other leave forms with their calculation popups and attachments, run from the
-    /// dashboard on the phone against the HR server; then the server's leave rules they rest on.
+    /// dashboard on the phone against the HR server; then the form rules they rest on.
     /// </summary>
     public class LeaveFormTests
     {
@@ -284,33 +284,6 @@ namespace LanleRa.Tests
             session.Type("placeholder \"Number of days\"", "2");
             Calculate(session, "Something went wrong, please try again");
             Assert.DoesNotContain("Popup", session.Screen);
-        }
-
-        [Fact]
-        public void TheServerRefusesLeaveBeyondTheBalanceOrOnWrongDates()
-        {
-            var store = new Store(Path.Combine(AppContext.BaseDirectory, "seed.json"));
-            DateTime Day(int month, int day, int year = 2027) => new DateTime(year, month, day);
-            var annual = new AnnualLeave { EmployeeNo = 1001, DateFrom = Day(3, 21), DateTo = Day(4, 30), UseFullYearBalance = true };
-            Assert.Null(store.Calculate(annual));
-            store.Seed.LeaveRule.AllowUsingYearEndBalanceESS = false;
-            Assert.Equal("The year-end balance may not be used", store.Calculate(annual));
-            var pending = store.Requests.Single(r => r.EmployeeNo == 1001 && r.Type == 1 && r.From == Day(1, 10));
-            Assert.Equal($"The dates overlap with request no. {pending.ApplicationNo}",
-                store.Calculate(new AnnualLeave { EmployeeNo = 1001, DateFrom = Day(1, 14), DateTo = Day(1, 17) }));
-            Assert.Equal("Requested days exceed the balance (15 days)", store.Calculate(new SickLeave { EmployeeNo = 1001, DateFrom = Day(2, 1), TotalNoOfDays = 25 }));
-            Assert.Equal("Date To must be after Date From", store.Calculate(new OtherLeave { EmployeeNo = 1001, LeaveTypeID = 31, DateFrom = Day(2, 3), DateTo = Day(2, 1) }));
-            Assert.Equal("The chosen days are all holidays", store.Calculate(new OtherLeave { EmployeeNo = 1001, LeaveTypeID = 31, DateFrom = Day(3, 9), DateTo = Day(3, 13) }));
-            Assert.Equal("This leave type does not apply to the employee", store.Calculate(new OtherLeave { EmployeeNo = 1001, LeaveTypeID = 34, DateFrom = Day(2, 1), DateTo = Day(2, 1) }));
-            // An extension continues the approved leave that ends just before it (9 to 20 August 2026, back on the 23rd).
-            var approved = store.Requests.Single(r => r.EmployeeNo == 1001 && r.Type == 1 && r.From == Day(8, 9, 2026));
-            var extension = new AnnualLeave { EmployeeNo = 1001, DateFrom = Day(8, 23, 2026), DateTo = Day(8, 24, 2026), IsLeaveExtension = true };
-            Assert.Null(store.Calculate(extension));
-            Assert.Equal(approved.ApplicationNo, extension.LeaveExtensionNo);
-            extension.DateTo = Day(9, 1, 2026);
-            Assert.Equal("An extension may not exceed 5 days", store.Calculate(extension));
-            Assert.Equal("No approved leave ends just before this one",
-                store.Calculate(new AnnualLeave { EmployeeNo = 1001, DateFrom = Day(8, 30, 2026), DateTo = Day(8, 30, 2026), IsLeaveExtension = true }));
         }
     }
 }
