@@ -14,7 +14,7 @@ namespace LanleRa
     /// is typed in and sent, an opened request is loaded from the server and shown read-only until
     /// Edit unlocks it.
     /// </summary>
-    public class AnnualLeaveRequestViewModel : ObservableObject
+    public class AnnualLeaveRequestViewModel : RequestFormViewModel
     {
         #region Private Instances
 
@@ -25,10 +25,6 @@ namespace LanleRa
         private LeaveRule _leaveRule = new LeaveRule();
         /// <summary>The request as opened or as last calculated by the server; the popup shows it.</summary>
         private AnnualLeave _annualLeave;
-        private bool _isBusy;
-        private bool _isEnabled;
-        private bool _isNotValid;
-        private string _validationMessage;
         private string _requestedDays;
         private DateTime _dateFrom;
         private DateTime _dateTo;
@@ -39,14 +35,11 @@ namespace LanleRa
         private string _mobile;
         private string _remarks;
         private List<Attachment> _attachments;
-        private string _returnToRootPage;
-        private string _returnToRequestPage;
-
         #endregion
 
         #region Constructor
 
-        public AnnualLeaveRequestViewModel() : base(true)
+        public AnnualLeaveRequestViewModel()
         {
             Initialize(0, 0);
             _employeeNo = AppSettings.employeeNo;
@@ -61,7 +54,7 @@ namespace LanleRa
         /// Loads the request and its setup rules before returning, since the page reads
         /// Attachments at once.
         /// </summary>
-        public AnnualLeaveRequestViewModel(int requestID, int workflowID) : base(true)
+        public AnnualLeaveRequestViewModel(int requestID, int workflowID)
         {
             Initialize(requestID, workflowID);
             IsEnabled = false;
@@ -139,33 +132,6 @@ namespace LanleRa
         #endregion
 
         #region Properties
-
-        public bool IsBusy
-        {
-            get => _isBusy;
-            set => SetProperty(ref _isBusy, value);
-        }
-
-        /// <summary>
-        /// False shows the request read-only; the workflow control's Edit sets it back to true.
-        /// </summary>
-        public bool IsEnabled
-        {
-            get => _isEnabled;
-            set => SetProperty(ref _isEnabled, value);
-        }
-
-        public bool IsNotValid
-        {
-            get => _isNotValid;
-            set => SetProperty(ref _isNotValid, value);
-        }
-
-        public string ValidationMessage
-        {
-            get => _validationMessage;
-            set => SetProperty(ref _validationMessage, value);
-        }
 
         /// <summary>
         /// The leave is entered as a date range when the setup allows only that; otherwise as a
@@ -270,21 +236,6 @@ namespace LanleRa
         {
             get => _attachments;
             set => SetProperty(ref _attachments, value);
-        }
-
-        /// <summary>
-        /// The page leaves when this text changes after its first value.
-        /// </summary>
-        public string ReturnToRootPage
-        {
-            get => _returnToRootPage;
-            set => SetProperty(ref _returnToRootPage, value);
-        }
-
-        public string ReturnToRequestPage
-        {
-            get => _returnToRequestPage;
-            set => SetProperty(ref _returnToRequestPage, value);
         }
 
         public DateTime? LastWorkingDay => _annualLeave?.LastWorkingDay;
@@ -399,20 +350,7 @@ namespace LanleRa
                 IsBusy = true;
                 var answer = await _service.InsertAnnualLeaveRequest(CreateRequest(NoOfDays ? int.Parse(RequestedDays) : 0));
                 IsBusy = false;
-                if (!string.IsNullOrEmpty(answer))
-                {
-                    await Application.Current.MainPage.DisplayAlert("Input Error", answer, "OK");
-                    return;
-                }
-                await Application.Current.MainPage.DisplayAlert("Message", AppResources.StringRequestSent, "OK");
-                if (_requestID > 0)
-                {
-                    ReturnToRequestPage = bool.TrueString;
-                }
-                else
-                {
-                    ReturnToRootPage = bool.TrueString;
-                }
+                await ShowServerAnswer(answer, _requestID > 0);
             }
             catch (Exception)
             {

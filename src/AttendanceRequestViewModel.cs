@@ -9,7 +9,7 @@ namespace LanleRa
     /// Backs the attendance request: the employee punches in or out at the current date and time
     /// with a remark.
     /// </summary>
-    public class AttendanceRequestViewModel : ObservableObject
+    public class AttendanceRequestViewModel : RequestFormViewModel
     {
         #region Private Instances
         /// <summary>
@@ -18,21 +18,11 @@ namespace LanleRa
         private const int CheckInType = 1;
         private const int CheckOutType = 2;
 
-        private bool _IsBusy;
-
-        private bool _IsNotValid;
-
-        private string _ValidationMessage;
-
         private DateTime _TrxDate;
 
         private TimeSpan _TrxTime;
 
         private string _Remarks;
-
-        private string _ReturnToRootPage;
-
-        private string _ReturnToRequestPage;
 
         private DataService _service;
 
@@ -44,24 +34,6 @@ namespace LanleRa
 
         #endregion
         #region Properties
-
-        public bool IsBusy
-        {
-            get => _IsBusy;
-            set => SetProperty(ref _IsBusy, value);
-        }
-
-        public bool IsNotValid
-        {
-            get => _IsNotValid;
-            set => SetProperty(ref _IsNotValid, value);
-        }
-
-        public string ValidationMessage
-        {
-            get => _ValidationMessage;
-            set => SetProperty(ref _ValidationMessage, value);
-        }
 
         public DateTime TrxDate
         {
@@ -81,24 +53,9 @@ namespace LanleRa
             set => SetProperty(ref _Remarks, value);
         }
 
-        /// <summary>
-        /// Starts as False, which the page's hidden entry swallows; True sends the page back.
-        /// </summary>
-        public string ReturnToRootPage
-        {
-            get => _ReturnToRootPage;
-            set => SetProperty(ref _ReturnToRootPage, value);
-        }
-
-        public string ReturnToRequestPage
-        {
-            get => _ReturnToRequestPage;
-            set => SetProperty(ref _ReturnToRequestPage, value);
-        }
-
         #endregion
 
-        public AttendanceRequestViewModel() : base(true)
+        public AttendanceRequestViewModel()
         {
             _service = new DataService();
             IsBusy = false;
@@ -144,15 +101,7 @@ namespace LanleRa
                 var result = await _service.InsertAttendanceRequest(attendanceRequest);
                 IsBusy = false;
 
-                if (string.IsNullOrWhiteSpace(result))
-                {
-                    await Application.Current.MainPage.DisplayAlert("Message", AppResources.StringRequestSent, "OK");
-                    ReturnToRootPage = bool.TrueString;
-                }
-                else
-                {
-                    await Application.Current.MainPage.DisplayAlert("Input Error", result, "OK");
-                }
+                await ShowServerAnswer(result, false);
             }
             catch (Exception)
             {

@@ -12,17 +12,9 @@ namespace LanleRa
     /// an opened one is loaded from the server and shown read-only until it is edited. The chosen
     /// type brings its count, amount and the text the employee has to accept.
     /// </summary>
-    public class CertificateRequestViewModel : ObservableObject
+    public class CertificateRequestViewModel : RequestFormViewModel
     {
         #region Private Instances
-        private bool _IsBusy;
-
-        private bool _IsEnabled;
-
-        private bool _IsNotValid;
-
-        private string _ValidationMessage;
-
         private List<string> _CertificateTypeName;
 
         private int _CertificateTypeIndex = -1;
@@ -41,10 +33,6 @@ namespace LanleRa
 
         private string _AcceptText;
 
-        private string _ReturnToRootPage;
-
-        private string _ReturnToRequestPage;
-
         private List<CertificateType> _certificateTypes = new List<CertificateType>();
 
         private int _requestID;
@@ -59,30 +47,6 @@ namespace LanleRa
 
         #endregion
         #region Properties
-
-        public bool IsBusy
-        {
-            get => _IsBusy;
-            set => SetProperty(ref _IsBusy, value);
-        }
-
-        public bool IsEnabled
-        {
-            get => _IsEnabled;
-            set => SetProperty(ref _IsEnabled, value);
-        }
-
-        public bool IsNotValid
-        {
-            get => _IsNotValid;
-            set => SetProperty(ref _IsNotValid, value);
-        }
-
-        public string ValidationMessage
-        {
-            get => _ValidationMessage;
-            set => SetProperty(ref _ValidationMessage, value);
-        }
 
         public List<string> CertificateTypeName
         {
@@ -150,24 +114,9 @@ namespace LanleRa
             set => SetProperty(ref _AcceptText, value);
         }
 
-        /// <summary>
-        /// Starts as False, which the page's hidden entry swallows; True sends the page back.
-        /// </summary>
-        public string ReturnToRootPage
-        {
-            get => _ReturnToRootPage;
-            set => SetProperty(ref _ReturnToRootPage, value);
-        }
-
-        public string ReturnToRequestPage
-        {
-            get => _ReturnToRequestPage;
-            set => SetProperty(ref _ReturnToRequestPage, value);
-        }
-
         #endregion
 
-        public CertificateRequestViewModel() : base(true)
+        public CertificateRequestViewModel()
         {
             Initialize();
             IsEnabled = true;
@@ -178,7 +127,7 @@ namespace LanleRa
         /// An opened request. It is loaded before the constructor returns, so the page and its
         /// workflow control bind to the stored values at once.
         /// </summary>
-        public CertificateRequestViewModel(int requestID) : base(true)
+        public CertificateRequestViewModel(int requestID)
         {
             Initialize();
             IsEnabled = false;
@@ -302,22 +251,7 @@ namespace LanleRa
                 var result = await _service.InsertCertificateRequest(certificateRequest);
                 IsBusy = false;
 
-                if (string.IsNullOrWhiteSpace(result))
-                {
-                    await Application.Current.MainPage.DisplayAlert("Message", AppResources.StringRequestSent, "OK");
-                    if (_requestID > 0)
-                    {
-                        ReturnToRequestPage = bool.TrueString;
-                    }
-                    else
-                    {
-                        ReturnToRootPage = bool.TrueString;
-                    }
-                }
-                else
-                {
-                    await Application.Current.MainPage.DisplayAlert("Input Error", result, "OK");
-                }
+                await ShowServerAnswer(result, _requestID > 0);
             }
             catch (Exception)
             {

@@ -12,17 +12,9 @@ namespace LanleRa
     /// opened one is loaded from the server with its attachments and shown read-only until it is
     /// edited.
     /// </summary>
-    public class OfficialDutyRequestViewModel : ObservableObject
+    public class OfficialDutyRequestViewModel : RequestFormViewModel
     {
         #region Private Instances
-        private bool _IsBusy;
-
-        private bool _IsEnabled;
-
-        private bool _IsNotValid;
-
-        private string _ValidationMessage;
-
         private List<string> _PermissionTypeName;
 
         private int _PermissionTypeIndex = -1;
@@ -40,10 +32,6 @@ namespace LanleRa
         private TimeSpan _TimeTo;
 
         private string _Remarks;
-
-        private string _ReturnToRootPage;
-
-        private string _ReturnToRequestPage;
 
         private List<Attachment> _Attachments;
 
@@ -63,30 +51,6 @@ namespace LanleRa
 
         #endregion
         #region Properties
-
-        public bool IsBusy
-        {
-            get => _IsBusy;
-            set => SetProperty(ref _IsBusy, value);
-        }
-
-        public bool IsEnabled
-        {
-            get => _IsEnabled;
-            set => SetProperty(ref _IsEnabled, value);
-        }
-
-        public bool IsNotValid
-        {
-            get => _IsNotValid;
-            set => SetProperty(ref _IsNotValid, value);
-        }
-
-        public string ValidationMessage
-        {
-            get => _ValidationMessage;
-            set => SetProperty(ref _ValidationMessage, value);
-        }
 
         public List<string> PermissionTypeName
         {
@@ -143,21 +107,6 @@ namespace LanleRa
         }
 
         /// <summary>
-        /// Starts as False, which the page's hidden entry swallows; True sends the page back.
-        /// </summary>
-        public string ReturnToRootPage
-        {
-            get => _ReturnToRootPage;
-            set => SetProperty(ref _ReturnToRootPage, value);
-        }
-
-        public string ReturnToRequestPage
-        {
-            get => _ReturnToRequestPage;
-            set => SetProperty(ref _ReturnToRequestPage, value);
-        }
-
-        /// <summary>
         /// The page adds photos to this list in place; it is never null.
         /// </summary>
         public List<Attachment> Attachments
@@ -175,7 +124,7 @@ namespace LanleRa
         /// <summary>
         /// A new request: today for both dates, the current time and editable fields.
         /// </summary>
-        public OfficialDutyRequestViewModel() : base(true)
+        public OfficialDutyRequestViewModel()
         {
             Initialize();
             IsEnabled = true;
@@ -190,7 +139,7 @@ namespace LanleRa
         /// An opened request. It is loaded before the constructor returns, so the page and its
         /// workflow control bind to the stored values at once.
         /// </summary>
-        public OfficialDutyRequestViewModel(int requestID, int workflowId) : base(true)
+        public OfficialDutyRequestViewModel(int requestID, int workflowId)
         {
             Initialize();
             IsEnabled = false;
@@ -325,22 +274,7 @@ namespace LanleRa
                 var result = await _service.InsertOfficialDutyRequest(officialDutyRequest);
                 IsBusy = false;
 
-                if (string.IsNullOrWhiteSpace(result))
-                {
-                    await Application.Current.MainPage.DisplayAlert("Message", AppResources.StringRequestSent, "OK");
-                    if (_requestID > 0)
-                    {
-                        ReturnToRequestPage = bool.TrueString;
-                    }
-                    else
-                    {
-                        ReturnToRootPage = bool.TrueString;
-                    }
-                }
-                else
-                {
-                    await Application.Current.MainPage.DisplayAlert("Input Error", result, "OK");
-                }
+                await ShowServerAnswer(result, _requestID > 0);
             }
             catch (Exception)
             {

@@ -11,13 +11,9 @@ namespace LanleRa
     /// Backs the request to the HR department: a new request loads the service types, an opened
     /// one is loaded from the server with its attachments and shown read-only until it is edited.
     /// </summary>
-    public class OtherHumanResourceRequestViewModel : ObservableObject
+    public class OtherHumanResourceRequestViewModel : RequestFormViewModel
     {
         #region Private Instances
-        private bool _IsBusy;
-
-        private bool _IsEnabled;
-
         private bool _IsImportant;
 
         private List<string> _RequestTypeIDName;
@@ -29,10 +25,6 @@ namespace LanleRa
         private string _Remarks;
 
         private List<Attachment> _Attachments;
-
-        private string _ReturnToRootPage;
-
-        private string _ReturnToRequestPage;
 
         private List<OtherHumanResourceType> _requestTypes = new List<OtherHumanResourceType>();
 
@@ -48,18 +40,6 @@ namespace LanleRa
 
         #endregion
         #region Properties
-
-        public bool IsBusy
-        {
-            get => _IsBusy;
-            set => SetProperty(ref _IsBusy, value);
-        }
-
-        public bool IsEnabled
-        {
-            get => _IsEnabled;
-            set => SetProperty(ref _IsEnabled, value);
-        }
 
         public bool IsImportant
         {
@@ -100,24 +80,9 @@ namespace LanleRa
             set => SetProperty(ref _Attachments, value);
         }
 
-        /// <summary>
-        /// Starts as False, which the page's hidden entry swallows; True sends the page back.
-        /// </summary>
-        public string ReturnToRootPage
-        {
-            get => _ReturnToRootPage;
-            set => SetProperty(ref _ReturnToRootPage, value);
-        }
-
-        public string ReturnToRequestPage
-        {
-            get => _ReturnToRequestPage;
-            set => SetProperty(ref _ReturnToRequestPage, value);
-        }
-
         #endregion
 
-        public OtherHumanResourceRequestViewModel() : base(true)
+        public OtherHumanResourceRequestViewModel()
         {
             Initialize();
             IsEnabled = true;
@@ -128,7 +93,7 @@ namespace LanleRa
         /// An opened request. It is loaded before the constructor returns, so the page can size
         /// its attachment list and the workflow control binds to the stored values at once.
         /// </summary>
-        public OtherHumanResourceRequestViewModel(int requestID, int workflowID) : base(true)
+        public OtherHumanResourceRequestViewModel(int requestID, int workflowID)
         {
             Initialize();
             IsEnabled = false;
@@ -229,22 +194,7 @@ namespace LanleRa
                 var result = await _service.InsertOtherHumanResourceRequest(humanResourceRequest);
                 IsBusy = false;
 
-                if (string.IsNullOrWhiteSpace(result))
-                {
-                    await Application.Current.MainPage.DisplayAlert("Message", AppResources.StringRequestSent, "OK");
-                    if (_requestID > 0)
-                    {
-                        ReturnToRequestPage = bool.TrueString;
-                    }
-                    else
-                    {
-                        ReturnToRootPage = bool.TrueString;
-                    }
-                }
-                else
-                {
-                    await Application.Current.MainPage.DisplayAlert("Input Error", result, "OK");
-                }
+                await ShowServerAnswer(result, _requestID > 0);
             }
             catch (Exception)
             {

@@ -13,7 +13,7 @@ namespace LanleRa
     /// server's leave types, an opened request is loaded from the server and shown read-only until
     /// Edit unlocks it.
     /// </summary>
-    public class OtherLeaveViewModel : ObservableObject
+    public class OtherLeaveViewModel : RequestFormViewModel
     {
         #region Private Instances
 
@@ -24,8 +24,6 @@ namespace LanleRa
         private List<OtherLeaveType> _leaveTypes = new List<OtherLeaveType>();
         /// <summary>The request as opened or as last calculated by the server; the popup shows it.</summary>
         private OtherLeave _otherLeave;
-        private bool _isBusy;
-        private bool _isEnabled;
         private List<string> _leaveType;
         private int _leaveIndex = -1;
         private int _entitlement;
@@ -34,14 +32,11 @@ namespace LanleRa
         private string _mobile;
         private string _remarks;
         private List<Attachment> _attachments;
-        private string _returnToRootPage;
-        private string _returnToRequestPage;
-
         #endregion
 
         #region Constructor
 
-        public OtherLeaveViewModel() : base(true)
+        public OtherLeaveViewModel()
         {
             Initialize(0, 0);
             _employeeNo = AppSettings.employeeNo;
@@ -56,7 +51,7 @@ namespace LanleRa
         /// Loads the request and the leave types before returning, since the page reads
         /// Attachments at once.
         /// </summary>
-        public OtherLeaveViewModel(int requestID, int workflowID) : base(true)
+        public OtherLeaveViewModel(int requestID, int workflowID)
         {
             Initialize(requestID, workflowID);
             IsEnabled = false;
@@ -127,21 +122,6 @@ namespace LanleRa
 
         #region Properties
 
-        public bool IsBusy
-        {
-            get => _isBusy;
-            set => SetProperty(ref _isBusy, value);
-        }
-
-        /// <summary>
-        /// False shows the request read-only; the workflow control's Edit sets it back to true.
-        /// </summary>
-        public bool IsEnabled
-        {
-            get => _isEnabled;
-            set => SetProperty(ref _isEnabled, value);
-        }
-
         public List<string> LeaveType
         {
             get => _leaveType;
@@ -202,21 +182,6 @@ namespace LanleRa
         {
             get => _attachments;
             set => SetProperty(ref _attachments, value);
-        }
-
-        /// <summary>
-        /// The page leaves when this text changes after its first value.
-        /// </summary>
-        public string ReturnToRootPage
-        {
-            get => _returnToRootPage;
-            set => SetProperty(ref _returnToRootPage, value);
-        }
-
-        public string ReturnToRequestPage
-        {
-            get => _returnToRequestPage;
-            set => SetProperty(ref _returnToRequestPage, value);
         }
 
         public string TotalNoOfDaysText => _otherLeave == null ? null : _otherLeave.TotalNoOfDays + " " + AppResources.StringDays;
@@ -284,20 +249,7 @@ namespace LanleRa
                 IsBusy = true;
                 var answer = await _service.InsertOtherLeaveRequest(CreateRequest());
                 IsBusy = false;
-                if (!string.IsNullOrEmpty(answer))
-                {
-                    await Application.Current.MainPage.DisplayAlert("Input Error", answer, "OK");
-                    return;
-                }
-                await Application.Current.MainPage.DisplayAlert("Message", AppResources.StringRequestSent, "OK");
-                if (_requestID > 0)
-                {
-                    ReturnToRequestPage = bool.TrueString;
-                }
-                else
-                {
-                    ReturnToRootPage = bool.TrueString;
-                }
+                await ShowServerAnswer(answer, _requestID > 0);
             }
             catch (Exception)
             {

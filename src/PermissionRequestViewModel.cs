@@ -11,17 +11,9 @@ namespace LanleRa
     /// Backs the permission request form: a new request loads the permission types and reasons,
     /// an opened one is loaded from the server and shown read-only until it is edited.
     /// </summary>
-    public class PermissionRequestViewModel : ObservableObject
+    public class PermissionRequestViewModel : RequestFormViewModel
     {
         #region Private Instances
-        private bool _IsBusy;
-
-        private bool _IsEnabled;
-
-        private bool _IsNotValid;
-
-        private string _ValidationMessage;
-
         private List<string> _PermissionTypeName;
 
         private int _PermissionTypeIndex = -1;
@@ -37,10 +29,6 @@ namespace LanleRa
         private TimeSpan _TimeTo;
 
         private string _Remarks;
-
-        private string _ReturnToRootPage;
-
-        private string _ReturnToRequestPage;
 
         private List<PermissionType> _permissionTypes = new List<PermissionType>();
 
@@ -58,30 +46,6 @@ namespace LanleRa
 
         #endregion
         #region Properties
-
-        public bool IsBusy
-        {
-            get => _IsBusy;
-            set => SetProperty(ref _IsBusy, value);
-        }
-
-        public bool IsEnabled
-        {
-            get => _IsEnabled;
-            set => SetProperty(ref _IsEnabled, value);
-        }
-
-        public bool IsNotValid
-        {
-            get => _IsNotValid;
-            set => SetProperty(ref _IsNotValid, value);
-        }
-
-        public string ValidationMessage
-        {
-            get => _ValidationMessage;
-            set => SetProperty(ref _ValidationMessage, value);
-        }
 
         public List<string> PermissionTypeName
         {
@@ -131,21 +95,6 @@ namespace LanleRa
             set => SetProperty(ref _Remarks, value);
         }
 
-        /// <summary>
-        /// Starts as False, which the page's hidden entry swallows; True sends the page back.
-        /// </summary>
-        public string ReturnToRootPage
-        {
-            get => _ReturnToRootPage;
-            set => SetProperty(ref _ReturnToRootPage, value);
-        }
-
-        public string ReturnToRequestPage
-        {
-            get => _ReturnToRequestPage;
-            set => SetProperty(ref _ReturnToRequestPage, value);
-        }
-
         public DateTime MinimumDate { get; } = new DateTime(2000, 01, 01);
 
         public DateTime MaximumDate { get; } = new DateTime(2050, 12, 31);
@@ -155,7 +104,7 @@ namespace LanleRa
         /// <summary>
         /// A new request: today's date, the current time and editable fields.
         /// </summary>
-        public PermissionRequestViewModel() : base(true)
+        public PermissionRequestViewModel()
         {
             Initialize();
             IsEnabled = true;
@@ -169,7 +118,7 @@ namespace LanleRa
         /// An opened request. It is loaded before the constructor returns, so the page and its
         /// workflow control bind to the stored values at once.
         /// </summary>
-        public PermissionRequestViewModel(int requestID) : base(true)
+        public PermissionRequestViewModel(int requestID)
         {
             Initialize();
             IsEnabled = false;
@@ -296,22 +245,7 @@ namespace LanleRa
                 var result = await _service.InsertPermissionRequest(permissionRequest);
                 IsBusy = false;
 
-                if (string.IsNullOrWhiteSpace(result))
-                {
-                    await Application.Current.MainPage.DisplayAlert("Message", AppResources.StringRequestSent, "OK");
-                    if (_requestID > 0)
-                    {
-                        ReturnToRequestPage = bool.TrueString;
-                    }
-                    else
-                    {
-                        ReturnToRootPage = bool.TrueString;
-                    }
-                }
-                else
-                {
-                    await Application.Current.MainPage.DisplayAlert("Input Error", result, "OK");
-                }
+                await ShowServerAnswer(result, _requestID > 0);
             }
             catch (Exception)
             {

@@ -11,7 +11,7 @@ namespace LanleRa
     /// Backs the sick leave form and its calculation popup: a new request is typed in and sent, an
     /// opened request is loaded from the server and shown read-only until Edit unlocks it.
     /// </summary>
-    public class SickLeaveRequestViewModel : ObservableObject
+    public class SickLeaveRequestViewModel : RequestFormViewModel
     {
         #region Private Instances
 
@@ -21,23 +21,16 @@ namespace LanleRa
         private int _employeeNo;
         /// <summary>The request as opened or as last calculated by the server; the popup shows it.</summary>
         private SickLeave _sickLeave;
-        private bool _isBusy;
-        private bool _isEnabled;
-        private bool _isNotValid;
-        private string _validationMessage;
         private string _totalNoOfDays;
         private DateTime _dateFrom;
         private string _mobile;
         private string _remarks;
         private List<Attachment> _attachments;
-        private string _returnToRootPage;
-        private string _returnToRequestPage;
-
         #endregion
 
         #region Constructor
 
-        public SickLeaveRequestViewModel() : base(true)
+        public SickLeaveRequestViewModel()
         {
             Initialize(0, 0);
             _employeeNo = AppSettings.employeeNo;
@@ -49,7 +42,7 @@ namespace LanleRa
         /// <summary>
         /// Loads the request before returning, since the page reads Attachments at once.
         /// </summary>
-        public SickLeaveRequestViewModel(int requestID, int workflowID) : base(true)
+        public SickLeaveRequestViewModel(int requestID, int workflowID)
         {
             Initialize(requestID, workflowID);
             IsEnabled = false;
@@ -90,33 +83,6 @@ namespace LanleRa
 
         #region Properties
 
-        public bool IsBusy
-        {
-            get => _isBusy;
-            set => SetProperty(ref _isBusy, value);
-        }
-
-        /// <summary>
-        /// False shows the request read-only; the workflow control's Edit sets it back to true.
-        /// </summary>
-        public bool IsEnabled
-        {
-            get => _isEnabled;
-            set => SetProperty(ref _isEnabled, value);
-        }
-
-        public bool IsNotValid
-        {
-            get => _isNotValid;
-            set => SetProperty(ref _isNotValid, value);
-        }
-
-        public string ValidationMessage
-        {
-            get => _validationMessage;
-            set => SetProperty(ref _validationMessage, value);
-        }
-
         /// <summary>
         /// Text as typed, so that input that is no whole number can be reported.
         /// </summary>
@@ -152,21 +118,6 @@ namespace LanleRa
         {
             get => _attachments;
             set => SetProperty(ref _attachments, value);
-        }
-
-        /// <summary>
-        /// The page leaves when this text changes after its first value.
-        /// </summary>
-        public string ReturnToRootPage
-        {
-            get => _returnToRootPage;
-            set => SetProperty(ref _returnToRootPage, value);
-        }
-
-        public string ReturnToRequestPage
-        {
-            get => _returnToRequestPage;
-            set => SetProperty(ref _returnToRequestPage, value);
         }
 
         public string RequestedDaysText => _sickLeave == null ? null : _sickLeave.RequestedDays + " " + AppResources.StringDays;
@@ -240,20 +191,7 @@ namespace LanleRa
                 IsBusy = true;
                 var answer = await _service.InsertSickLeaveRequest(CreateRequest(int.Parse(TotalNoOfDays)));
                 IsBusy = false;
-                if (!string.IsNullOrEmpty(answer))
-                {
-                    await Application.Current.MainPage.DisplayAlert("Input Error", answer, "OK");
-                    return;
-                }
-                await Application.Current.MainPage.DisplayAlert("Message", AppResources.StringRequestSent, "OK");
-                if (_requestID > 0)
-                {
-                    ReturnToRequestPage = bool.TrueString;
-                }
-                else
-                {
-                    ReturnToRootPage = bool.TrueString;
-                }
+                await ShowServerAnswer(answer, _requestID > 0);
             }
             catch (Exception)
             {
