@@ -125,7 +125,7 @@ namespace LanleRa
 					AppSettings.CompanyApi = CompanyApi;
 					ShowAdvertisment = taskCompany.Result.ShowAdvertisment;
 					AppSettings.ShowAdvertisment= ShowAdvertisment;
-					if (!IsLogin)
+					if (!IsLogin || !RememberMe)
 					{
 						return new NavigationPage(new EmployeeLoginPage());
 					}
@@ -334,6 +334,17 @@ namespace LanleRa
 			set
 			{
 				Properties[MessageEvents.isLogin] = value;
+			}
+		}
+
+		public bool RememberMe
+		{
+			get
+			{
+				bool rememberMe = false;
+				if (Properties.ContainsKey(MessageEvents.RememberMe))
+					bool.TryParse(Properties[MessageEvents.RememberMe].ToString(), out rememberMe);
+				return rememberMe;
 			}
 		}
 

@@ -76,6 +76,12 @@ namespace LanleRa.Tests
             Assert.Contains("EmployeeLoginPage", session.StartPhone());
             session.Type("placeholder \"User name\"", "1001");
             session.Type("(password)", "omar123");
+            session.Tap("check ");
+            Assert.Contains("DashboardPage", session.Tap("button \"Login\""));
+            session.StopPhone();
+            Assert.Contains("EmployeeLoginPage", session.StartPhone());
+            session.Type("placeholder \"User name\"", "1001");
+            session.Type("(password)", "omar123");
             session.Tap("button \"Login\"");
             session.Tap("Log out of company");
             Assert.Contains("CompanyLoginPage", session.Screen);
