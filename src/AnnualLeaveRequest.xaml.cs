@@ -163,11 +163,8 @@ namespace LanleRa
             var button = sender as Button;
             Attachment selectedItem = button.CommandParameter as Attachment;
 
-            // Matching is by FileName, so with duplicate names the first match is flagged, not
-            // necessarily the tapped item; FindIndex returns -1 when nothing matches, and the
-            // indexer then throws.
-            var index = viewModel.Attachments.FindIndex(a => a.FileName == selectedItem.FileName);
-            viewModel.Attachments[index].IsDeleted = true;
+            // The tapped row's own item is flagged, whatever its name.
+            selectedItem.IsDeleted = true;
             // Resetting ItemsSource to null first forces the list to rebind, since reassigning the
             // same list instance would not refresh flag changes.
             attachmentList.ItemsSource = null;
@@ -178,8 +175,7 @@ namespace LanleRa
             var button = sender as Button;
             Attachment selectedItem = button.CommandParameter as Attachment;
 
-            var index = viewModel.Attachments.FindIndex(a => a.FileName == selectedItem.FileName);
-            viewModel.Attachments[index].IsDeleted = false;
+            selectedItem.IsDeleted = false;
             attachmentList.ItemsSource = null;
             attachmentList.ItemsSource = viewModel.Attachments;
         }

@@ -58,8 +58,7 @@ namespace LanleRa
 
             DateTime t = DateTime.Now;
             // Minute resolution only: two photos added within the same minute get the same
-            // FileName, and delete/recover match attachments by FileName, so they would act on the
-            // first match.
+            // FileName.
             string DateString = t.Day + "_" + t.Month + "_" + t.Year + "_" + t.TimeOfDay.Hours + "_" + t.TimeOfDay.Minutes;
             if (action == "Camera")
             {
@@ -140,12 +139,9 @@ namespace LanleRa
         {
             Button button = sender as Button;
             Attachment attachment = button.CommandParameter as Attachment;
-            // Matches by FileName, so among duplicate names only the first entry is flagged;
-            // FindIndex returns -1 when nothing matches and the indexer then throws.
-            int index = viewModel.Attachments.FindIndex(a => a.FileName == attachment.FileName);
-            // Delete only flags the attachment; it stays in the list so Recover can clear the
-            // flag.
-            viewModel.Attachments[index].IsDeleted = true;
+            // Delete only flags the tapped attachment; it stays in the list so Recover can clear
+            // the flag.
+            attachment.IsDeleted = true;
             // Clearing ItemsSource first forces the list to rebuild, since reassigning the same
             // list instance would not redraw the changed items.
             attachmentList.ItemsSource = null;
@@ -155,8 +151,7 @@ namespace LanleRa
         {
             Button button = sender as Button;
             Attachment attachment = button.CommandParameter as Attachment;
-            int index = viewModel.Attachments.FindIndex(a => a.FileName == attachment.FileName);
-            viewModel.Attachments[index].IsDeleted = false;
+            attachment.IsDeleted = false;
             attachmentList.ItemsSource = null;
             attachmentList.ItemsSource = viewModel.Attachments;
         }

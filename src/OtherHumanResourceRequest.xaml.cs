@@ -64,7 +64,7 @@ namespace LanleRa
             string action = await DisplayActionSheet("Select Action", "Cancel", null, "Camera", "Gallery");
             DateTime adate = DateTime.Now;
             // Names carry only day, month, year, hour and minute, so two photos added within the
-            // same minute get the same FileName and Delete/Recover cannot tell them apart.
+            // same minute get the same FileName.
             string DateString = adate.Day + "_" + adate.Month + "_" + adate.Year + "_" + adate.TimeOfDay.Hours + "_" + adate.TimeOfDay.Minutes;
 
             if (action == "Camera")
@@ -160,18 +160,9 @@ namespace LanleRa
             var button = sender as Button;
             Attachment selectedItem = button.CommandParameter as Attachment;
 
-            // Attachments are matched by FileName, so two attachments with the same name resolve
-            // to the first one; a name with no match gives -1 and the indexer throws.
-            int index = viewModel.Attachments.FindIndex(
-                delegate (Attachment a)
-                {
-                    return a.FileName == selectedItem.FileName;
-                }
-            );
-
-            // Deleting only flags the item; it stays in the list so Recover can clear the flag,
-            // and the template swaps the Delete and Recover buttons on IsDeleted.
-            viewModel.Attachments[index].IsDeleted = true;
+            // Deleting only flags the tapped item; it stays in the list so Recover can clear the
+            // flag, and the template swaps the Delete and Recover buttons on IsDeleted.
+            selectedItem.IsDeleted = true;
 
             // Resetting ItemsSource to null and back forces the ListView to rebuild rows, since
             // the flag change alone may not refresh the bound cells.
@@ -184,14 +175,7 @@ namespace LanleRa
             var button = sender as Button;
             Attachment selectedItem = button.CommandParameter as Attachment;
 
-            int index = viewModel.Attachments.FindIndex(
-                delegate (Attachment a)
-                {
-                    return a.FileName == selectedItem.FileName;
-                }
-            );
-
-            viewModel.Attachments[index].IsDeleted = false;
+            selectedItem.IsDeleted = false;
 
             attachmentList.ItemsSource = null;
             attachmentList.ItemsSource = viewModel.Attachments;

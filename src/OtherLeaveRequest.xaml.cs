@@ -157,12 +157,9 @@ namespace LanleRa
         {
             Xamarin.Forms.Button button = sender as Xamarin.Forms.Button;
             Attachment selectedItem = button.CommandParameter as Attachment;
-            // Attachments are matched by FileName, and FindIndex returns the first match. Two
-            // attachments with the same name toggle the same entry.
-            var index = viewModel.Attachments.FindIndex(a => a.FileName == selectedItem.FileName);
-            // Deleting only flags the item. It stays in the list so Recover can undo it, and the
-            // template switches buttons on IsDeleted.
-            viewModel.Attachments[index].IsDeleted = true;
+            // Deleting only flags the tapped item. It stays in the list so Recover can undo it, and
+            // the template switches buttons on IsDeleted.
+            selectedItem.IsDeleted = true;
             attachmentList.ItemsSource = null;
             attachmentList.ItemsSource = viewModel.Attachments;
         }
@@ -170,8 +167,7 @@ namespace LanleRa
         {
             Xamarin.Forms.Button button = sender as Xamarin.Forms.Button;
             Attachment selectedItem = button.CommandParameter as Attachment;
-            var index = viewModel.Attachments.FindIndex(a => a.FileName == selectedItem.FileName);
-            viewModel.Attachments[index].IsDeleted = false;
+            selectedItem.IsDeleted = false;
             attachmentList.ItemsSource = null;
             attachmentList.ItemsSource = viewModel.Attachments;
         }

@@ -65,8 +65,7 @@ namespace LanleRa
 
             var now = DateTime.Now;
             // The file name carries the time only to the minute, so two photos taken within one
-            // minute get the same name; delete and recover look entries up by name and then act on
-            // the first match.
+            // minute get the same name.
             var DateString = $"{now.Day}_{now.Month}_{now.Year}_{now.TimeOfDay.Hours}_{now.TimeOfDay.Minutes}";
 
             if (action == "Camera")
@@ -163,10 +162,8 @@ namespace LanleRa
             var btnSender = (sender as Button);
             var selectedItem = btnSender.CommandParameter as Attachment;
 
-            // FindIndex returns -1 when no name matches, and indexing with it would throw;
-            // deleting only flags the item, so it stays in the list and can be recovered.
-            int index = viewModel.Attachments.FindIndex(a => a.FileName == selectedItem.FileName);
-            viewModel.Attachments[index].IsDeleted = true;
+            // Deleting only flags the tapped item, so it stays in the list and can be recovered.
+            selectedItem.IsDeleted = true;
 
             attachmentList.ItemsSource = null;
             attachmentList.ItemsSource = viewModel.Attachments;
@@ -177,8 +174,7 @@ namespace LanleRa
             var btnSender = (sender as Button);
             var selectedItem = btnSender.CommandParameter as Attachment;
 
-            int index = viewModel.Attachments.FindIndex(a => a.FileName == selectedItem.FileName);
-            viewModel.Attachments[index].IsDeleted = false;
+            selectedItem.IsDeleted = false;
 
             attachmentList.ItemsSource = null;
             attachmentList.ItemsSource = viewModel.Attachments;

@@ -216,25 +216,27 @@ namespace LanleRa.Tests
             session.Tap("button \"Annual leave request\"");
             Date(session, "Date from", "2027-02-14");
             Date(session, "Date to", "2027-02-15");
+            // New attachments are named to the minute: added in one minute, the two share a name.
+            while (DateTime.Now.Second > 50) Thread.Sleep(1000);
             AddPhoto(session, "Camera");
             AddPhoto(session, "Gallery");
-            Assert.Contains("list (2 rows)", session.Screen);
+            Assert.Single(Regex.Matches(session.Screen, "label \"AnnualLeave_[^\"]*\"").Select(m => m.Value).Distinct());
             var first = ViewAttachment(session, 0);
             var second = ViewAttachment(session, 1);
             Assert.NotEqual(first, second);
-            Assert.Contains(Pngs, png => png.SequenceEqual(second));
-            session.Do($"tap {Nth(session, "button \"Delete\"", 0)}");
-            Assert.Equal(1, Regex.Matches(session.Screen, "button \"Recover\"").Count);
-            Assert.Equal(1, Regex.Matches(session.Screen, "button \"Delete\"").Count);
+            Assert.Contains(Pngs, png => png.SequenceEqual(first));
+            string[] Buttons() => Regex.Matches(session.Screen, "button \"(Delete|Recover)\"").Select(m => m.Groups[1].Value).ToArray();
+            session.Do($"tap {Nth(session, "button \"Delete\"", 1)}");
+            Assert.Equal(new[] { "Delete", "Recover" }, Buttons());
             session.Tap("button \"Recover\"");
-            Assert.Equal(2, Regex.Matches(session.Screen, "button \"Delete\"").Count);
-            session.Do($"tap {Nth(session, "button \"Delete\"", 0)}");
+            Assert.Equal(new[] { "Delete", "Delete" }, Buttons());
+            session.Do($"tap {Nth(session, "button \"Delete\"", 1)}");
             var request = Send(session);
-            Assert.Equal(second, ((AnnualLeave)request.Model).Attachments.Single().AttachmentByte);
+            Assert.Equal(first, ((AnnualLeave)request.Model).Attachments.Single().AttachmentByte);
             AssertListed(session, request, "Annual Leave");
             OpenFromMyRequests(session, request.ApplicationNo, "AnnualLeaveRequest");
             Assert.Equal(1, Regex.Matches(session.Screen, "button \"View\"").Count);
-            Assert.Equal(second, ViewAttachment(session, 0));
+            Assert.Equal(first, ViewAttachment(session, 0));
             // My requests forgets the opened request (AppSettings.workflowId), which outlives the session.
             session.Do("back");
             Assert.Contains("== EmployeeRequests", session.Screen);
