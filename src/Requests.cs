@@ -45,16 +45,16 @@ namespace LanleRa
                     {
                         string[] EmployeeFullName = LstRequest[i].RequestedEmployeeE.Split(' ');
                         // Keeps the first and last word. "X Y Z" gives "X Z", and a one-word "X"
-                        // gives "X X". A trailing space gives a name ending in a space, because
+                        // stays "X". A trailing space gives a name ending in a space, because
                         // Split returns an empty last entry.
-                        LstRequest[i].EmployeeName = EmployeeFullName[0] + " " + EmployeeFullName[EmployeeFullName.Length - 1];
+                        LstRequest[i].EmployeeName = EmployeeFullName.Length > 1 ? EmployeeFullName[0] + " " + EmployeeFullName[EmployeeFullName.Length - 1] : EmployeeFullName[0];
                      LstRequest[i].Status = LstRequest[i].EDisplayValue;
                      LstRequest[i].RequestType = LstRequest[i].WorkFlowTypeE;
                     }
                     else
                     {
                         string[] EmployeeFullName = LstRequest[i].RequestedEmployeeA.Split(' ');
-                        LstRequest[i].EmployeeName = EmployeeFullName[0] + " " + EmployeeFullName[EmployeeFullName.Length - 1];
+                        LstRequest[i].EmployeeName = EmployeeFullName.Length > 1 ? EmployeeFullName[0] + " " + EmployeeFullName[EmployeeFullName.Length - 1] : EmployeeFullName[0];
                      LstRequest[i].Status = LstRequest[i].ADisplayValue;
                      LstRequest[i].RequestType = LstRequest[i].WorkFlowTypeA;
                     }

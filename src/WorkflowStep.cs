@@ -39,14 +39,14 @@ namespace LanleRa
                     // last word.
                     string[] LstName = LstWorkflow[i].FullNameE.Split(' ');
                     // Keeps only the first and last words, so "Ali Hassan Saleh" becomes "Ali
-                    // Saleh"; a one-word name appears twice.
-                    LstWorkflow[i].EmployeeName = LstName[0] + " " + LstName[LstName.Length - 1];
+                    // Saleh"; a one-word name appears once.
+                    LstWorkflow[i].EmployeeName = LstName.Length > 1 ? LstName[0] + " " + LstName[LstName.Length - 1] : LstName[0];
                     LstWorkflow[i].Status = LstWorkflow[i].StatusE;
                 }
                 else
                 {
                     string[] LstName = LstWorkflow[i].FullNameA.Split(' ');
-                    LstWorkflow[i].EmployeeName = LstName[0] + " " + LstName[LstName.Length - 1];
+                    LstWorkflow[i].EmployeeName = LstName.Length > 1 ? LstName[0] + " " + LstName[LstName.Length - 1] : LstName[0];
                     LstWorkflow[i].Status = LstWorkflow[i].StatusA;
                 }
               

@@ -16,7 +16,7 @@ namespace LanleRa.Tests
         }
 
         [Fact]
-        public void WorkflowStepNamesKeepFirstAndLastWord()
+        public void EmployeeNamesKeepFirstAndLastWord()
         {
             // The layout direction comes from the platform's services, which a running app brings.
             using var session = new Session();
@@ -28,7 +28,12 @@ namespace LanleRa.Tests
             WorkflowStep.initLanguage(steps);
             Assert.Equal("Ali Saleh", steps[0].EmployeeName);
             Assert.Equal("Pending", steps[0].Status);
-            Assert.Equal("Omar Omar", steps[1].EmployeeName);
+            Assert.Equal("Omar", steps[1].EmployeeName);
+            Xamarin.Forms.Device.BeginInvokeOnMainThread(() => Settings.SetCulture("ar"));
+            session.Phone.RunUntilIdle();
+            WorkflowStep.initLanguage(steps);
+            var requests = Requests.initLanguage(new List<Requests> { new Requests { RequestedEmployeeA = "عمر" } });
+            Assert.Equal(("علي صالح", "عمر", "عمر"), (steps[0].EmployeeName, steps[1].EmployeeName, requests[0].EmployeeName));
         }
     }
 }
