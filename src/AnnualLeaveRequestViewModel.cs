@@ -18,7 +18,6 @@ namespace LanleRa
     {
         #region Private Instances
 
-        private DataService _service;
         private int _requestID;
         private int _workflowID;
         private int _employeeNo;
@@ -82,31 +81,19 @@ namespace LanleRa
 
         private void Initialize(int requestID, int workflowID)
         {
-            _service = new DataService();
             _requestID = requestID;
             _workflowID = workflowID;
-            ReturnToRootPage = bool.FalseString;
-            ReturnToRequestPage = bool.FalseString;
             SendRequestCommand = new Command(SendRequest);
         }
 
         private async void LoadSetup()
         {
-            try
+            await WhileBusy(async () =>
             {
-                IsBusy = true;
                 SetLeaveRule(await _service.AnnualLeaveRequestSetup(_employeeNo, 0, 0));
                 UseFullYearBalance = _leaveRule.UseFullYearBalanceChecked;
                 NotifyAllPropertiesChanged();
-            }
-            catch (Exception)
-            {
-                await Application.Current.MainPage.DisplayAlert("Input Error", AppResources.SomethingWentWrong, "OK");
-            }
-            finally
-            {
-                IsBusy = false;
-            }
+            });
         }
 
         /// <summary>
@@ -328,8 +315,7 @@ namespace LanleRa
                     IsBusy = false;
                 }
             }
-            ValidationMessage = message;
-            IsNotValid = message.Length > 0;
+            ShowValidation(message);
             return message;
         }
 
@@ -345,21 +331,7 @@ namespace LanleRa
                 await Application.Current.MainPage.DisplayAlert("Input Error", message, "OK");
                 return;
             }
-            try
-            {
-                IsBusy = true;
-                var answer = await _service.InsertAnnualLeaveRequest(CreateRequest(NoOfDays ? int.Parse(RequestedDays) : 0));
-                IsBusy = false;
-                await ShowServerAnswer(answer, _requestID > 0);
-            }
-            catch (Exception)
-            {
-                await Application.Current.MainPage.DisplayAlert("Input Error", AppResources.SomethingWentWrong, "OK");
-            }
-            finally
-            {
-                IsBusy = false;
-            }
+            await Send(() => _service.InsertAnnualLeaveRequest(CreateRequest(NoOfDays ? int.Parse(RequestedDays) : 0)), _requestID > 0);
         }
 
         /// <summary>

@@ -24,8 +24,6 @@ namespace LanleRa
 
         private string _Remarks;
 
-        private DataService _service;
-
         #endregion
         #region Methodes
         public ICommand CheckInCommand { get; private set; }
@@ -57,11 +55,6 @@ namespace LanleRa
 
         public AttendanceRequestViewModel()
         {
-            _service = new DataService();
-            IsBusy = false;
-            IsNotValid = false;
-            ReturnToRootPage = bool.FalseString;
-            ReturnToRequestPage = bool.FalseString;
             TrxDate = DateTime.Today;
             TrxTime = new TimeSpan(DateTime.Now.Hour, DateTime.Now.Minute, 0);
             CheckInCommand = new Command(() => SendRequest(CheckInType));
@@ -83,9 +76,8 @@ namespace LanleRa
             }
             IsNotValid = false;
 
-            try
+            await Send(() =>
             {
-                IsBusy = true;
                 DateTime now = DateTime.Now;
                 TrxDate = now.Date;
                 TrxTime = new TimeSpan(now.Hour, now.Minute, 0);
@@ -98,19 +90,8 @@ namespace LanleRa
                     Remarks = Remarks,
                     EnteredBy = AppSettings.UserID.ToString()
                 };
-                var result = await _service.InsertAttendanceRequest(attendanceRequest);
-                IsBusy = false;
-
-                await ShowServerAnswer(result, false);
-            }
-            catch (Exception)
-            {
-                await Application.Current.MainPage.DisplayAlert("Input Error", AppResources.SomethingWentWrong, "OK");
-            }
-            finally
-            {
-                IsBusy = false;
-            }
+                return _service.InsertAttendanceRequest(attendanceRequest);
+            }, false);
         }
     }
 }

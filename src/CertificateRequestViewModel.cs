@@ -39,8 +39,6 @@ namespace LanleRa
 
         private int _workflowID;
 
-        private DataService _service;
-
         #endregion
         #region Methodes
         public ICommand SendRequestCommand { get; private set; }
@@ -159,11 +157,6 @@ namespace LanleRa
 
         private void Initialize()
         {
-            _service = new DataService();
-            IsBusy = false;
-            IsNotValid = false;
-            ReturnToRootPage = bool.FalseString;
-            ReturnToRequestPage = bool.FalseString;
             SendRequestCommand = new Command(SendRequest);
         }
 
@@ -186,19 +179,10 @@ namespace LanleRa
 
         private async void LoadData()
         {
-            try
+            await WhileBusy(async () =>
             {
-                IsBusy = true;
                 SetTypes(await _service.GetCertificateTypes(AppSettings.employeeNo));
-            }
-            catch (Exception)
-            {
-                await Application.Current.MainPage.DisplayAlert("Input Error", AppResources.SomethingWentWrong, "OK");
-            }
-            finally
-            {
-                IsBusy = false;
-            }
+            });
         }
 
         /// <summary>
@@ -224,17 +208,14 @@ namespace LanleRa
         /// </summary>
         private async void SendRequest()
         {
-            ValidationMessage = Validate();
-            IsNotValid = ValidationMessage.Length > 0;
-            if (IsNotValid)
+            if (ShowValidation(Validate()))
             {
                 return;
             }
 
-            try
+            IsEnabled = false;
+            await Send(() =>
             {
-                IsBusy = true;
-                IsEnabled = false;
                 var certificateRequest = new Certificate
                 {
                     ID = _requestID,
@@ -248,20 +229,9 @@ namespace LanleRa
                     TickAccept = TickAccept,
                     workflowId = _workflowID
                 };
-                var result = await _service.InsertCertificateRequest(certificateRequest);
-                IsBusy = false;
-
-                await ShowServerAnswer(result, _requestID > 0);
-            }
-            catch (Exception)
-            {
-                await Application.Current.MainPage.DisplayAlert("Input Error", AppResources.SomethingWentWrong, "OK");
-            }
-            finally
-            {
-                IsBusy = false;
-                IsEnabled = true;
-            }
+                return _service.InsertCertificateRequest(certificateRequest);
+            }, _requestID > 0);
+            IsEnabled = true;
         }
     }
 }

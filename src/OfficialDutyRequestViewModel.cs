@@ -43,8 +43,6 @@ namespace LanleRa
 
         private int _workflowID;
 
-        private DataService _service;
-
         #endregion
         #region Methodes
         public ICommand SendRequestCommand { get; private set; }
@@ -170,11 +168,6 @@ namespace LanleRa
 
         private void Initialize()
         {
-            _service = new DataService();
-            IsBusy = false;
-            IsNotValid = false;
-            ReturnToRootPage = bool.FalseString;
-            ReturnToRequestPage = bool.FalseString;
             Attachments = new List<Attachment>();
             SendRequestCommand = new Command(SendRequest);
         }
@@ -200,19 +193,10 @@ namespace LanleRa
 
         private async void LoadData()
         {
-            try
+            await WhileBusy(async () =>
             {
-                IsBusy = true;
                 SetLists(await _service.GetOfficialDutyTypes(), await _service.GetOfficialDutyReasons());
-            }
-            catch (Exception)
-            {
-                await Application.Current.MainPage.DisplayAlert("Input Error", AppResources.SomethingWentWrong, "OK");
-            }
-            finally
-            {
-                IsBusy = false;
-            }
+            });
         }
 
         /// <summary>
@@ -246,17 +230,14 @@ namespace LanleRa
         /// </summary>
         private async void SendRequest()
         {
-            ValidationMessage = Validate();
-            IsNotValid = ValidationMessage.Length > 0;
-            if (IsNotValid)
+            if (ShowValidation(Validate()))
             {
                 return;
             }
 
-            try
+            IsEnabled = false;
+            await Send(() =>
             {
-                IsBusy = true;
-                IsEnabled = false;
                 var officialDutyRequest = new OfficialDuty
                 {
                     ID = _requestID,
@@ -271,20 +252,9 @@ namespace LanleRa
                     Attachments = Attachments,
                     workflowId = _workflowID
                 };
-                var result = await _service.InsertOfficialDutyRequest(officialDutyRequest);
-                IsBusy = false;
-
-                await ShowServerAnswer(result, _requestID > 0);
-            }
-            catch (Exception)
-            {
-                await Application.Current.MainPage.DisplayAlert("Input Error", AppResources.SomethingWentWrong, "OK");
-            }
-            finally
-            {
-                IsBusy = false;
-                IsEnabled = true;
-            }
+                return _service.InsertOfficialDutyRequest(officialDutyRequest);
+            }, _requestID > 0);
+            IsEnabled = true;
         }
     }
 }

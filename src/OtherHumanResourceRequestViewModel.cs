@@ -32,8 +32,6 @@ namespace LanleRa
 
         private int _workflowID;
 
-        private DataService _service;
-
         #endregion
         #region Methodes
         public ICommand SendRequestCommand { get; private set; }
@@ -121,10 +119,6 @@ namespace LanleRa
 
         private void Initialize()
         {
-            _service = new DataService();
-            IsBusy = false;
-            ReturnToRootPage = bool.FalseString;
-            ReturnToRequestPage = bool.FalseString;
             Attachments = new List<Attachment>();
             SendRequestCommand = new Command(SendRequest);
         }
@@ -147,19 +141,10 @@ namespace LanleRa
 
         private async void LoadData()
         {
-            try
+            await WhileBusy(async () =>
             {
-                IsBusy = true;
                 SetTypes(await _service.GetOtherHumanResourceTypes());
-            }
-            catch (Exception)
-            {
-                await Application.Current.MainPage.DisplayAlert("Input Error", AppResources.SomethingWentWrong, "OK");
-            }
-            finally
-            {
-                IsBusy = false;
-            }
+            });
         }
 
         /// <summary>
@@ -176,10 +161,9 @@ namespace LanleRa
                 return;
             }
 
-            try
+            IsEnabled = false;
+            await Send(() =>
             {
-                IsBusy = true;
-                IsEnabled = false;
                 var humanResourceRequest = new OtherHumanResource
                 {
                     ID = _requestID,
@@ -191,20 +175,9 @@ namespace LanleRa
                     Remarks = Remarks,
                     workflowId = _workflowID
                 };
-                var result = await _service.InsertOtherHumanResourceRequest(humanResourceRequest);
-                IsBusy = false;
-
-                await ShowServerAnswer(result, _requestID > 0);
-            }
-            catch (Exception)
-            {
-                await Application.Current.MainPage.DisplayAlert("Input Error", AppResources.SomethingWentWrong, "OK");
-            }
-            finally
-            {
-                IsBusy = false;
-                IsEnabled = true;
-            }
+                return _service.InsertOtherHumanResourceRequest(humanResourceRequest);
+            }, _requestID > 0);
+            IsEnabled = true;
         }
     }
 }

@@ -17,7 +17,6 @@ namespace LanleRa
     {
         #region Private Instances
 
-        private DataService _service;
         private int _requestID;
         private int _workflowID;
         private int _employeeNo;
@@ -77,29 +76,17 @@ namespace LanleRa
 
         private void Initialize(int requestID, int workflowID)
         {
-            _service = new DataService();
             _requestID = requestID;
             _workflowID = workflowID;
-            ReturnToRootPage = bool.FalseString;
-            ReturnToRequestPage = bool.FalseString;
             SendRequestCommand = new Command(SendRequest);
         }
 
         private async void LoadLeaveTypes()
         {
-            try
+            await WhileBusy(async () =>
             {
-                IsBusy = true;
                 SetLeaveTypes(await _service.otherLeaveTypes());
-            }
-            catch (Exception)
-            {
-                await Application.Current.MainPage.DisplayAlert("Input Error", AppResources.SomethingWentWrong, "OK");
-            }
-            finally
-            {
-                IsBusy = false;
-            }
+            });
         }
 
         /// <summary>
@@ -244,21 +231,7 @@ namespace LanleRa
                 await Application.Current.MainPage.DisplayAlert("Input Error", message, "OK");
                 return;
             }
-            try
-            {
-                IsBusy = true;
-                var answer = await _service.InsertOtherLeaveRequest(CreateRequest());
-                IsBusy = false;
-                await ShowServerAnswer(answer, _requestID > 0);
-            }
-            catch (Exception)
-            {
-                await Application.Current.MainPage.DisplayAlert("Input Error", AppResources.SomethingWentWrong, "OK");
-            }
-            finally
-            {
-                IsBusy = false;
-            }
+            await Send(() => _service.InsertOtherLeaveRequest(CreateRequest()), _requestID > 0);
         }
 
         private OtherLeave CreateRequest()

@@ -38,8 +38,6 @@ namespace LanleRa
 
         private int _workflowID;
 
-        private DataService _service;
-
         #endregion
         #region Methodes
         public ICommand SendRequestCommand { get; private set; }
@@ -148,11 +146,6 @@ namespace LanleRa
 
         private void Initialize()
         {
-            _service = new DataService();
-            IsBusy = false;
-            IsNotValid = false;
-            ReturnToRootPage = bool.FalseString;
-            ReturnToRequestPage = bool.FalseString;
             SendRequestCommand = new Command(SendRequest);
         }
 
@@ -177,19 +170,10 @@ namespace LanleRa
 
         private async void LoadData()
         {
-            try
+            await WhileBusy(async () =>
             {
-                IsBusy = true;
                 SetLists(await _service.GetPermissionTypes(), await _service.GetPermissionReasons());
-            }
-            catch (Exception)
-            {
-                await Application.Current.MainPage.DisplayAlert("Input Error", AppResources.SomethingWentWrong, "OK");
-            }
-            finally
-            {
-                IsBusy = false;
-            }
+            });
         }
 
         /// <summary>
@@ -219,17 +203,14 @@ namespace LanleRa
         /// </summary>
         private async void SendRequest()
         {
-            ValidationMessage = Validate();
-            IsNotValid = ValidationMessage.Length > 0;
-            if (IsNotValid)
+            if (ShowValidation(Validate()))
             {
                 return;
             }
 
-            try
+            IsEnabled = false;
+            await Send(() =>
             {
-                IsBusy = true;
-                IsEnabled = false;
                 var permissionRequest = new Permission
                 {
                     ID = _requestID,
@@ -242,20 +223,9 @@ namespace LanleRa
                     Remarks = Remarks,
                     workflowId = _workflowID
                 };
-                var result = await _service.InsertPermissionRequest(permissionRequest);
-                IsBusy = false;
-
-                await ShowServerAnswer(result, _requestID > 0);
-            }
-            catch (Exception)
-            {
-                await Application.Current.MainPage.DisplayAlert("Input Error", AppResources.SomethingWentWrong, "OK");
-            }
-            finally
-            {
-                IsBusy = false;
-                IsEnabled = true;
-            }
+                return _service.InsertPermissionRequest(permissionRequest);
+            }, _requestID > 0);
+            IsEnabled = true;
         }
     }
 }

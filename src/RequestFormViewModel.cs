@@ -1,3 +1,4 @@
+using System;
 using System.Threading.Tasks;
 using LanleRa.Resx;
 using Xamarin.Forms;
@@ -5,17 +6,18 @@ using Xamarin.Forms;
 namespace LanleRa
 {
     /// <summary>
-    /// Base of the request forms' view models: busy and read-only state, the validation line, the
-    /// two texts whose change makes the page leave, and the server's answer to a send.
+    /// Base of the request forms' view models: the service, busy and read-only state, the
+    /// validation line, the two texts whose change makes the page leave, and the send.
     /// </summary>
     public class RequestFormViewModel : ObservableObject
     {
+        protected readonly DataService _service = new DataService();
         private bool _isBusy;
         private bool _isEnabled;
         private bool _isNotValid;
         private string _validationMessage;
-        private string _returnToRootPage;
-        private string _returnToRequestPage;
+        private string _returnToRootPage = bool.FalseString;
+        private string _returnToRequestPage = bool.FalseString;
 
         public RequestFormViewModel() : base(true)
         {
@@ -64,12 +66,50 @@ namespace LanleRa
         }
 
         /// <summary>
-        /// A blank answer means the server stored the request: the user is told, then the page
-        /// leaves for My requests (an opened request) or the dashboard. Any other answer is the
-        /// server's reason to refuse; it is shown and the form stays.
+        /// Shows the message as the validation line; true when there is one.
         /// </summary>
-        protected async Task ShowServerAnswer(string answer, bool openedRequest)
+        protected bool ShowValidation(string message)
         {
+            ValidationMessage = message;
+            IsNotValid = message.Length > 0;
+            return IsNotValid;
+        }
+
+        /// <summary>
+        /// Runs a server call with the page busy; a failure is reported as something gone wrong
+        /// and gives false.
+        /// </summary>
+        protected async Task<bool> WhileBusy(Func<Task> work)
+        {
+            try
+            {
+                IsBusy = true;
+                await work();
+                return true;
+            }
+            catch (Exception)
+            {
+                await Application.Current.MainPage.DisplayAlert("Input Error", AppResources.SomethingWentWrong, "OK");
+                return false;
+            }
+            finally
+            {
+                IsBusy = false;
+            }
+        }
+
+        /// <summary>
+        /// Sends the request. A blank answer means the server stored it: the user is told, then
+        /// the page leaves for My requests (an opened request) or the dashboard. Any other answer
+        /// is the server's reason to refuse; it is shown and the form stays.
+        /// </summary>
+        protected async Task Send(Func<Task<string>> send, bool openedRequest)
+        {
+            string answer = null;
+            if (!await WhileBusy(async () => answer = await send()))
+            {
+                return;
+            }
             if (!string.IsNullOrWhiteSpace(answer))
             {
                 await Application.Current.MainPage.DisplayAlert("Input Error", answer, "OK");

@@ -15,7 +15,6 @@ namespace LanleRa
     {
         #region Private Instances
 
-        private DataService _service;
         private int _requestID;
         private int _workflowID;
         private int _employeeNo;
@@ -65,11 +64,8 @@ namespace LanleRa
 
         private void Initialize(int requestID, int workflowID)
         {
-            _service = new DataService();
             _requestID = requestID;
             _workflowID = workflowID;
-            ReturnToRootPage = bool.FalseString;
-            ReturnToRequestPage = bool.FalseString;
             SendRequestCommand = new Command(SendRequest);
         }
 
@@ -169,8 +165,7 @@ namespace LanleRa
                     IsBusy = false;
                 }
             }
-            ValidationMessage = message;
-            IsNotValid = message.Length > 0;
+            ShowValidation(message);
             return message;
         }
 
@@ -186,21 +181,7 @@ namespace LanleRa
                 await Application.Current.MainPage.DisplayAlert("Input Error", message, "OK");
                 return;
             }
-            try
-            {
-                IsBusy = true;
-                var answer = await _service.InsertSickLeaveRequest(CreateRequest(int.Parse(TotalNoOfDays)));
-                IsBusy = false;
-                await ShowServerAnswer(answer, _requestID > 0);
-            }
-            catch (Exception)
-            {
-                await Application.Current.MainPage.DisplayAlert("Input Error", AppResources.SomethingWentWrong, "OK");
-            }
-            finally
-            {
-                IsBusy = false;
-            }
+            await Send(() => _service.InsertSickLeaveRequest(CreateRequest(int.Parse(TotalNoOfDays))), _requestID > 0);
         }
 
         private SickLeave CreateRequest(int days)
