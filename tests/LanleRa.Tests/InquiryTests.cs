@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using HrServer;
-using Microsoft.Extensions.DependencyInjection;
 using Xamarin.Forms;
 using Xunit;
 
@@ -11,7 +10,7 @@ namespace LanleRa.Tests
     public class InquiryTests
     {
         private static SeedEmployee Omar(Session session) =>
-            session.Server.Services.GetRequiredService<Store>().Seed.Employees.Single(e => e.No == 1001);
+            session.Store.Seed.Employees.Single(e => e.No == 1001);
 
         /// <summary>The screen's items in order, without their numbers, joined by "|".</summary>
         private static string Items(Session session) =>

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using HrServer;
-using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
 namespace LanleRa.Tests
@@ -15,16 +14,12 @@ namespace LanleRa.Tests
     /// </summary>
     public class LeaveFormTests
     {
-        private const string Sent = "alert \"Message\": \"The request has been sent successfully\"";
-
         /// <summary>Two tiny PNG photos (a red and a blue pixel).</summary>
         private static readonly byte[][] Pngs =
         {
             Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC"),
             Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGNgYPgPAAEDAQAIicLsAAAAAElFTkSuQmCC")
         };
-
-        private static Store StoreOf(Session session) => session.Server.Services.GetRequiredService<Store>();
 
         /// <summary>A folder with the two photos, for the camera and gallery of the phone.</summary>
         private static string Photos()
@@ -34,13 +29,6 @@ namespace LanleRa.Tests
             File.WriteAllBytes(Path.Combine(folder, "blue.png"), Pngs[1]);
             return folder;
         }
-
-        private static void Pick(Session session, string picker, string item) =>
-            session.Do($"pick {session.Find($"picker \"{picker}\"")} {item}");
-
-        /// <summary>Sets the date picker that follows a label.</summary>
-        private static void Date(Session session, string label, string value) =>
-            session.Do($"date {session.Find($"label \"{label}\"") + 1} {value}");
 
         /// <summary>The text of the label that follows a caption (a figure of a popup).</summary>
         private static string Value(Session session, string caption)
@@ -77,37 +65,6 @@ namespace LanleRa.Tests
             }
         }
 
-        /// <summary>Sends the form, reads the answer, lands on the dashboard and answers the stored request.</summary>
-        private static StoredRequest Send(Session session)
-        {
-            session.Tap("button \"Send request\"");
-            Assert.Contains(Sent, session.Screen);
-            session.Do("answer 1");
-            Assert.Contains("== DashboardPage", session.Screen);
-            return StoreOf(session).Requests.Last();
-        }
-
-        /// <summary>Opens My requests and checks that the request is listed with its type.</summary>
-        private static void AssertListed(Session session, StoredRequest request, string type)
-        {
-            session.Do("menu");
-            session.Tap("My requests");
-            int number = session.Find($"label \"{request.ApplicationNo}\"");
-            Assert.Contains($"[{number + 4}] label \"{type}\"", session.Screen);
-        }
-
-        /// <summary>My requests opens a request a moment after the tap; waits for its page.</summary>
-        private static void OpenFromMyRequests(Session session, int applicationNo, string page)
-        {
-            session.Do($"tap {session.Find($"label \"{applicationNo}\"") + 9}");
-            for (int i = 0; i < 20 && !session.Screen.Contains($"== {page}"); i++)
-            {
-                Thread.Sleep(250);
-                session.Do("show");
-            }
-            Assert.Contains($"== {page}", session.Screen);
-        }
-
         private static double Days(string text) => double.Parse(text.Split(' ')[0], System.Globalization.CultureInfo.InvariantCulture);
 
         [Fact]
@@ -119,11 +76,11 @@ namespace LanleRa.Tests
             // The seed's setup rules ask for a date range and offer the year-end balance and a delegated employee.
             Assert.DoesNotContain("Number of days", session.Screen);
             Assert.Contains("label \"Use full year balance\"", session.Screen);
-            Date(session, "Date from", "2027-03-21");
-            Date(session, "Date to", "2027-05-31");
+            session.Set("date", "Date from", "2027-03-21");
+            session.Set("date", "Date to", "2027-05-31");
             Calculate(session, "Requested days exceed the balance (");
-            Date(session, "Date from", "2027-03-07");
-            Date(session, "Date to", "2027-03-16");
+            session.Set("date", "Date from", "2027-03-07");
+            session.Set("date", "Date to", "2027-03-16");
             Calculate(session);
             // 7 to 16 March 2027: Eid (9 to 11 March), a Friday and a Saturday leave five working days.
             Assert.Contains("== CalculateAnnualLeavePopup", session.Screen);
@@ -137,12 +94,12 @@ namespace LanleRa.Tests
             Assert.Equal("1500", Value(session, "Leave amount"));
             Assert.DoesNotContain("Balance as of leave end", session.Screen);
             session.Tap("button \"Close\"");
-            Pick(session, "Delegated employee", "Lina Samir Nasser");
+            session.Pick("Delegated employee", "Lina Samir Nasser");
             session.Type("placeholder \"Mobile\"", "0501112233");
-            var request = Send(session);
+            var request = session.Send();
             var model = (AnnualLeave)request.Model;
             Assert.Equal((1, 5d, new DateTime(2027, 3, 16), 1002, "0501112233"), (request.Type, request.Days, request.To.Value, model.DelegatedEmployeeNo, model.Mobile));
-            AssertListed(session, request, "Annual Leave");
+            session.AssertListed(request, "Annual Leave");
         }
 
         [Fact]
@@ -153,7 +110,7 @@ namespace LanleRa.Tests
             session.Tap("button \"Sick leave\"");
             Calculate(session, "Please enter the number of days");
             session.Type("placeholder \"Number of days\"", "4");
-            Date(session, "Date from", "2027-02-18");
+            session.Set("date", "Date from", "2027-02-18");
             Calculate(session);
             // Thursday to Sunday: the Friday and Saturday are not consumed.
             Assert.Equal("2 Days", Value(session, "Days consumed"));
@@ -162,16 +119,16 @@ namespace LanleRa.Tests
             Assert.Equal("22/02/2027", Value(session, "Resumption date"));
             session.Tap("button \"Close\"");
             AddPhoto(session, "Gallery");
-            var request = Send(session);
+            var request = session.Send();
             Assert.Single(((SickLeave)request.Model).Attachments);
-            AssertListed(session, request, "Sick Leave");
-            OpenFromMyRequests(session, request.ApplicationNo, "SickLeaveRequest");
+            session.AssertListed(request, "Sick Leave");
+            session.OpenFromMyRequests(request.ApplicationNo, "SickLeaveRequest");
             Assert.Contains("entry \"4\" (disabled)", session.Screen);
             Assert.Contains("label \"SickLeave_", session.Screen);
             session.Tap("button \"Edit request\"");
             session.Type("entry \"4\"", "3");
             session.Tap("button \"Update request\"");
-            Assert.Contains(Sent, session.Screen);
+            Assert.Contains(Session.Sent, session.Screen);
             session.Do("answer 1");
             Assert.Contains("== EmployeeRequests", session.Screen);
             Assert.Equal(1d, request.Days);
@@ -186,12 +143,12 @@ namespace LanleRa.Tests
             session.SignIn();
             session.Tap("button \"Other leave\"");
             Calculate(session, "Please select the leave type");
-            Pick(session, "Leave type", "Marriage leave");
+            session.Pick("Leave type", "Marriage leave");
             Assert.Contains($"[{session.Find("label \"Entitlement\"") + 1}] label \"5\"", session.Screen);
-            Date(session, "Date from", "2027-02-01");
-            Date(session, "Date to", "2027-02-10");
+            session.Set("date", "Date from", "2027-02-01");
+            session.Set("date", "Date to", "2027-02-10");
             Calculate(session, "Requested days exceed the balance (5 days)");
-            Date(session, "Date to", "2027-02-07");
+            session.Set("date", "Date to", "2027-02-07");
             Calculate(session);
             Assert.Equal("5 Days", Value(session, "Days consumed"));
             Assert.Equal("08/02/2027", Value(session, "Resumption date"));
@@ -201,11 +158,11 @@ namespace LanleRa.Tests
             session.Tap("button \"Delete\"");
             Assert.Contains("button \"Recover\"", session.Screen);
             Assert.DoesNotContain("button \"Delete\"", session.Screen);
-            var request = Send(session);
+            var request = session.Send();
             var model = (OtherLeave)request.Model;
             Assert.Equal((31, 5d), (model.LeaveTypeID, request.Days));
             Assert.Empty(model.Attachments);
-            AssertListed(session, request, "Other Leave");
+            session.AssertListed(request, "Other Leave");
         }
 
         [Fact]
@@ -214,8 +171,8 @@ namespace LanleRa.Tests
             using var session = new Session(Photos());
             session.SignIn();
             session.Tap("button \"Annual leave request\"");
-            Date(session, "Date from", "2027-02-14");
-            Date(session, "Date to", "2027-02-15");
+            session.Set("date", "Date from", "2027-02-14");
+            session.Set("date", "Date to", "2027-02-15");
             // New attachments are named to the minute: added in one minute, the two share a name.
             while (DateTime.Now.Second > 50) Thread.Sleep(1000);
             AddPhoto(session, "Camera");
@@ -231,10 +188,10 @@ namespace LanleRa.Tests
             session.Tap("button \"Recover\"");
             Assert.Equal(new[] { "Delete", "Delete" }, Buttons());
             session.Do($"tap {Nth(session, "button \"Delete\"", 1)}");
-            var request = Send(session);
+            var request = session.Send();
             Assert.Equal(first, ((AnnualLeave)request.Model).Attachments.Single().AttachmentByte);
-            AssertListed(session, request, "Annual Leave");
-            OpenFromMyRequests(session, request.ApplicationNo, "AnnualLeaveRequest");
+            session.AssertListed(request, "Annual Leave");
+            session.OpenFromMyRequests(request.ApplicationNo, "AnnualLeaveRequest");
             Assert.Equal(1, Regex.Matches(session.Screen, "button \"View\"").Count);
             Assert.Equal(first, ViewAttachment(session, 0));
             // My requests forgets the opened request (AppSettings.workflowId), which outlives the session.
@@ -246,7 +203,7 @@ namespace LanleRa.Tests
         public void AnnualSetupRulesDecideTheFieldsAndTheChecks()
         {
             using var session = new Session();
-            var rule = StoreOf(session).Seed.LeaveRule;
+            var rule = session.Store.Seed.LeaveRule;
             (rule.NoOfDays, rule.FromTo, rule.AllowUsingYearEndBalanceESS) = (true, false, false);
             (rule.HidePaymentDetailFromESS, rule.RequireMobileInESS, rule.RequireDelegatedEmployee) = (true, true, true);
             session.SignIn();
@@ -258,10 +215,10 @@ namespace LanleRa.Tests
             Assert.Contains("label \"Please enter the number of days\"", session.Screen);
             session.Type("entry \"five\"", "5");
             Calculate(session, "Please select the delegated employee");
-            Pick(session, "Delegated employee", "2");
+            session.Pick("Delegated employee", "2");
             Calculate(session, "Please enter your mobile number");
             session.Type("placeholder \"Mobile\"", "0501112233");
-            Date(session, "Date from", "2027-03-07");
+            session.Set("date", "Date from", "2027-03-07");
             Calculate(session);
             // Five working days from 7 March 2027 run past Eid (9 to 11 March) and a weekend.
             Assert.Equal("16/03/2027", Value(session, "Leave ends on"));
@@ -277,7 +234,7 @@ namespace LanleRa.Tests
             using var session = new Session();
             session.SignIn();
             session.Tap("button \"Other leave\"");
-            Pick(session, "Leave type", "Marriage leave");
+            session.Pick("Leave type", "Marriage leave");
             session.Server.StopAsync().GetAwaiter().GetResult();
             Calculate(session, "Something went wrong, please try again");
             Assert.DoesNotContain("Popup", session.Screen);

@@ -2,8 +2,11 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading;
+using HrServer;
 using LanleRa.Phone;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -16,10 +19,15 @@ namespace LanleRa.Tests
     /// </summary>
     public sealed class Session : IDisposable
     {
+        public const string Sent = "alert \"Message\": \"The request has been sent successfully\"";
+
         public WebApplication Server { get; }
         public PhoneHost Phone { get; private set; }
         public string DataFolder { get; }
         public string Screen { get; private set; }
+
+        /// <summary>What the HR server has stored.</summary>
+        public Store Store => Server.Services.GetRequiredService<Store>();
 
         public Session(string photosFolder = null)
         {
@@ -73,6 +81,42 @@ namespace LanleRa.Tests
             Do($"type {Find("placeholder \"User name\"")} {user}");
             Do($"type {Find("(password)")} {password}");
             return Tap("button \"Login\"");
+        }
+
+        public void Pick(string picker, string item) => Do($"pick {Find($"picker \"{picker}\"")} {item}");
+
+        /// <summary>Sets the date or time picker that follows a label.</summary>
+        public void Set(string command, string label, string value) => Do($"{command} {Find($"label \"{label}\"") + 1} {value}");
+
+        /// <summary>Sends the form, reads the answer, lands on the dashboard and answers the stored request.</summary>
+        public StoredRequest Send(string button = "Send request")
+        {
+            Tap($"button \"{button}\"");
+            Assert.Contains(Sent, Screen);
+            Do("answer 1");
+            Assert.Contains("== DashboardPage", Screen);
+            return Store.Requests.Last();
+        }
+
+        /// <summary>Opens My requests and checks that the request is listed with its type.</summary>
+        public void AssertListed(StoredRequest request, string type)
+        {
+            Do("menu");
+            Tap("My requests");
+            int number = Find($"label \"{request.ApplicationNo}\"");
+            Assert.Contains($"[{number + 4}] label \"{type}\"", Screen);
+        }
+
+        /// <summary>My requests opens a request a moment after the tap; waits for its page.</summary>
+        public void OpenFromMyRequests(int applicationNo, string page)
+        {
+            Do($"tap {Find($"label \"{applicationNo}\"") + 9}");
+            for (int i = 0; i < 20 && !Screen.Contains($"== {page}"); i++)
+            {
+                Thread.Sleep(250);
+                Do("show");
+            }
+            Assert.Contains($"== {page}", Screen);
         }
 
         public void Dispose()

@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using HrServer;
-using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json.Linq;
 using Plugin.FirebasePushNotification;
 using Xunit;
@@ -65,7 +64,7 @@ namespace LanleRa.Tests
         public void SecondStartFollowsTheStoredLogin()
         {
             using var session = new Session();
-            var store = session.Server.Services.GetRequiredService<Store>();
+            var store = session.Store;
             session.SignIn();
             session.StopPhone();
             Assert.Contains("DashboardPage", session.StartPhone());
@@ -94,7 +93,7 @@ namespace LanleRa.Tests
         public void StoredLoginOrCompanyThatTheServerRefusesOpensTheirLogin()
         {
             using var session = new Session();
-            var store = session.Server.Services.GetRequiredService<Store>();
+            var store = session.Store;
             session.SignIn();
             session.StopPhone();
             store.Seed.Employees.Single(e => e.No == 1001).Password = "changed";
@@ -108,7 +107,7 @@ namespace LanleRa.Tests
         public void DashboardShowsTheSiteMapTilesAndSwitchesLanguage()
         {
             using var session = new Session();
-            var store = session.Server.Services.GetRequiredService<Store>();
+            var store = session.Store;
             store.Seed.SiteMap[164] = false;
             session.SignIn();
             Assert.Contains("button \"Annual leave request\"", session.Screen);

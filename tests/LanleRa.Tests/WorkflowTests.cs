@@ -1,17 +1,14 @@
 using System.Linq;
 using System.Text.RegularExpressions;
 using HrServer;
-using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
 namespace LanleRa.Tests
 {
     public class WorkflowTests
     {
-        private static Store ServerStore(Session session) => session.Server.Services.GetRequiredService<Store>();
-
         private static StoredRequest Request(Session session, int applicationNo) =>
-            ServerStore(session).Requests.Single(r => r.ApplicationNo == applicationNo);
+            session.Store.Requests.Single(r => r.ApplicationNo == applicationNo);
 
         private static void Open(Session session, string menuItem)
         {
@@ -184,7 +181,7 @@ namespace LanleRa.Tests
         public void ListsLoadTheNextPageOnlyWhenTheirLastRowAppears()
         {
             using var session = new Session();
-            var store = ServerStore(session);
+            var store = session.Store;
             for (int i = 0; i < 6; i++)
             {
                 Assert.Null(store.Submit(new OtherHumanResource { EmployeeNo = 1001, RequestTypeID = 2, Remarks = "Address change " + i }));
@@ -205,7 +202,7 @@ namespace LanleRa.Tests
         public void AnUpdatedReturnedRequestGoesBackToTheApprover()
         {
             using var session = new Session();
-            var store = ServerStore(session);
+            var store = session.Store;
             var request = Request(session, 26015);
             Assert.True(store.Confirm(502, request.WorkflowID, "Return", "Which bank?"));
             Assert.DoesNotContain(request, store.List("incoming", 502, 2));
