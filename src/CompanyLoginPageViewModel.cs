@@ -116,6 +116,7 @@ namespace LanleRa
             }
             catch (Exception ex)
             {
+                await Application.Current.MainPage.DisplayAlert("Error", "Something went wrong", "Ok");
             }
             finally
             {

@@ -43,7 +43,7 @@ namespace LanleRa
 
         #endregion
 
-        void LanguageCommandMethod()
+        async void LanguageCommandMethod()
         {
             User user = new User()
             {
@@ -52,13 +52,12 @@ namespace LanleRa
                 DeviceToken = CrossFirebasePushNotification.Current.Token,
                 IsEnglishLanguage = Settings.LayoutDirectionService.LayoutDirection != UXDivers.Artina.Shared.LayoutDirection.ltr,
             };
-            var IsSuccess = _service.UpdateUserLanguage(user).Result;
-            // The server update finishes before the local language switch, because .Result waits
-            // for it.
+            var IsSuccess = await _service.UpdateUserLanguage(user);
+            // The server update finishes before the local language switch, because it is awaited.
             RtlSwapHelper.ChangeLanguage();
         }
 
-        void LogoutESSCommandMethod()
+        async void LogoutESSCommandMethod()
         {
             User user = new User()
             {
@@ -66,7 +65,7 @@ namespace LanleRa
                 UserName = AppSettings.UserID.ToString(),
                 DeviceToken = CrossFirebasePushNotification.Current.Token
             };
-            var IsSucess = _service.DeleteUserToken(user).Result;
+            var IsSucess = await _service.DeleteUserToken(user);
 
             adInterstitial = DependencyService.Get<Controls.IAdInterstitial>();
 
@@ -79,7 +78,7 @@ namespace LanleRa
             Application.Current.SavePropertiesAsync();
             MessagingCenter.Send<object>(this, MessageEvents.Employee_Login_Page);
         }
-        void LogoutCompanyCommandMethod()
+        async void LogoutCompanyCommandMethod()
         {
             User user = new User()
             {
@@ -87,7 +86,7 @@ namespace LanleRa
                 UserName = AppSettings.UserID.ToString(),
                 DeviceToken = CrossFirebasePushNotification.Current.Token
             };
-            var IsSucess = _service.DeleteUserToken(user).Result;
+            var IsSucess = await _service.DeleteUserToken(user);
 
             Application.Current.Properties[MessageEvents.Employee_No] = "";
             Application.Current.Properties["Password"] = "";

@@ -173,7 +173,8 @@ namespace LanleRa
             }
             catch (Exception)
             {
-                return new SalarySlip();
+                // No slip on a failed call: the caller reports it rather than showing an empty one.
+                return null;
             }
         }
 
@@ -202,7 +203,8 @@ namespace LanleRa
             }
             catch (Exception)
             {
-                return new LeaveHistory();
+                // No history on a failed call: the caller reports it rather than "no information".
+                return null;
             }
         }
 
@@ -1202,7 +1204,7 @@ namespace LanleRa
                 var textData = await response.Content.ReadAsStringAsync();
 
                 var isDataDeleted = JsonConvert.DeserializeObject<bool>(textData);
-                return true;
+                return isDataDeleted;
             }
             catch (Exception)
             {
@@ -1225,7 +1227,7 @@ namespace LanleRa
                 var textData = await response.Content.ReadAsStringAsync();
 
                 var isDataDeleted = JsonConvert.DeserializeObject<bool>(textData);
-                return true;
+                return isDataDeleted;
             }
             catch (Exception)
             {

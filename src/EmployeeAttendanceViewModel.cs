@@ -205,8 +205,8 @@ namespace LanleRa
             }
         }
 
-        static readonly DateTime MinimumDate = new DateTime(2000, 1, 1);
-        static readonly DateTime MaximumDate = new DateTime(2050, 12, 31);
+        public DateTime MinimumDate { get; } = new DateTime(2000, 1, 1);
+        public DateTime MaximumDate { get; } = new DateTime(2050, 12, 31);
 
 
     }

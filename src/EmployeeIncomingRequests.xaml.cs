@@ -19,9 +19,9 @@ namespace LanleRa
             IncomingRequestsListView.GestureRecognizers.Add(new TapGestureRecognizer());
             viewModel = new EmployeeIncomingRequestsViewModel();
 			BindingContext = viewModel;
-            // Sizes the list for every row up front at 185 units each, e.g. 4 requests give a
-            // height of 740.
-            IncomingRequestsListView.HeightRequest = viewModel.TotalValue * 185;
+            // Sizes the list for every row at 185 units each once the total arrives, e.g. 4
+            // requests give a height of 740.
+            viewModel.PropertyChanged += (s, e) => IncomingRequestsListView.HeightRequest = viewModel.TotalValue * 185;
 
         }
         /// <summary>
@@ -108,7 +108,7 @@ namespace LanleRa
                     {
                         //open requests on the web view
                         viewModel.IsBusy = true;
-                        await Navigation.PushAsync(new WebViewPage(viewModel.getEncodedURL(request_id, workFlowID, workFlowTypeID, applicationNo)));
+                        await Navigation.PushAsync(new WebViewPage(await viewModel.getEncodedURL(request_id, workFlowID, workFlowTypeID, applicationNo)));
 
                     }
                     break;

@@ -30,28 +30,30 @@ namespace LanleRa
             set { SetProperty(ref _TotalValue, value); }
         }
 
-        public string getEncodedURL(int requestID, int workflowID, int workflowType, int applicationNo)
+        public Task<string> getEncodedURL(int requestID, int workflowID, int workflowType, int applicationNo)
         {
-            return _dataService.getURLForRequest(requestID, workflowID, workflowType,applicationNo).Result;
+            return _dataService.getURLForRequest(requestID, workflowID, workflowType,applicationNo);
         }
 
         public EmployeeIncomingRequestsViewModel() : base(false)
         {
-            // The total is read once, before Items exists, and is not refreshed, so OnCanLoadMore
-            // compares against this starting count.
-            _TotalValue = _dataService.incomingRequestsNo(AppSettings.UserID, RequestID, "incoming").Result;
             Items = new InfiniteScrollCollection<Requests>
             {
                 OnLoadMore = async () =>
                 {
                     IsBusy = true;
-                    // The page index is zero-based and comes from the number of items already
-                    // loaded. For example, 20 items with a PageSize of 10 gives page 2. This holds
-                    // only while every page but the last comes back full.
-                    var page = Items.Count / PageSize;
-                    var items = await _dataService.incomingRequests(AppSettings.UserID,RequestID, page, PageSize, "incoming");
-                    IsBusy = false;
-                    return items;
+                    try
+                    {
+                        // The page index is zero-based and comes from the number of items already
+                        // loaded. For example, 20 items with a PageSize of 10 gives page 2. This holds
+                        // only while every page but the last comes back full.
+                        var page = Items.Count / PageSize;
+                        return await _dataService.incomingRequests(AppSettings.UserID,RequestID, page, PageSize, "incoming");
+                    }
+                    finally
+                    {
+                        IsBusy = false;
+                    }
                 },
                 OnCanLoadMore = () =>
                 {
@@ -61,15 +63,27 @@ namespace LanleRa
                 }
             };
 
-            // The first page (page 0) is loaded here, outside OnLoadMore. Later pages then
-            // continue from Items.Count.
+            // The total and the first page (page 0) are loaded here, outside OnLoadMore. Later
+            // pages then continue from Items.Count.
             DownloadDataAsync();
         }
 
+        /// <summary>
+        /// The total is read once, before the first page, and is not refreshed, so OnCanLoadMore
+        /// compares against this starting count. A failed call is reported, not dropped.
+        /// </summary>
         async Task DownloadDataAsync()
         {
-            var items = await _dataService.incomingRequests(AppSettings.UserID,RequestID, 0, PageSize, "incoming");
-            Items.AddRange(items);
+            try
+            {
+                TotalValue = await _dataService.incomingRequestsNo(AppSettings.UserID, RequestID, "incoming");
+                var items = await _dataService.incomingRequests(AppSettings.UserID,RequestID, 0, PageSize, "incoming");
+                Items.AddRange(items);
+            }
+            catch (Exception)
+            {
+                await Application.Current.MainPage.DisplayAlert("Input error", "Something went wrong", "OK");
+            }
         }
     }
 
@@ -100,23 +114,27 @@ namespace LanleRa
             set { SetProperty(ref _TotalValue, value); }
         }
 
-        public string getEncodedURL(int requestID,int workflowID,int workflowType,int applicationNo)
+        public Task<string> getEncodedURL(int requestID,int workflowID,int workflowType,int applicationNo)
         {
-            return _dataService.getURLForRequest(requestID, workflowID, workflowType,applicationNo).Result;
+            return _dataService.getURLForRequest(requestID, workflowID, workflowType,applicationNo);
         }
 
         public EmployeeRequestsViewModel() : base(false)
         {
-            _TotalValue = _dataService.incomingRequestsNo(AppSettings.employeeNo, RequestID,"request").Result;
             Items = new InfiniteScrollCollection<Requests>
             {
                 OnLoadMore = async () =>
                 {
                     IsBusy = true;
-                    var page = Items.Count / PageSize;
-                    var items = await _dataService.incomingRequests(AppSettings.employeeNo, RequestID, page, PageSize,"request");
-                    IsBusy = false;
-                    return items;
+                    try
+                    {
+                        var page = Items.Count / PageSize;
+                        return await _dataService.incomingRequests(AppSettings.employeeNo, RequestID, page, PageSize,"request");
+                    }
+                    finally
+                    {
+                        IsBusy = false;
+                    }
                 },
                 OnCanLoadMore = () =>
                 {
@@ -129,8 +147,16 @@ namespace LanleRa
 
         async Task DownloadDataAsync()
         {
-            var items = await _dataService.incomingRequests(AppSettings.employeeNo, RequestID, 0, PageSize,"request");
-            Items.AddRange(items);
+            try
+            {
+                TotalValue = await _dataService.incomingRequestsNo(AppSettings.employeeNo, RequestID,"request");
+                var items = await _dataService.incomingRequests(AppSettings.employeeNo, RequestID, 0, PageSize,"request");
+                Items.AddRange(items);
+            }
+            catch (Exception)
+            {
+                await Application.Current.MainPage.DisplayAlert("Input error", "Something went wrong", "OK");
+            }
         }
     }
 }

@@ -20,7 +20,8 @@ namespace LanleRa
             MyRequestsListView.GestureRecognizers.Add(new TapGestureRecognizer());
             viewModel = new EmployeeRequestsViewModel();
             BindingContext = viewModel;
-            MyRequestsListView.HeightRequest = (viewModel.TotalValue*185);
+            // The total arrives after the page is built, so the height follows it.
+            viewModel.PropertyChanged += (s, e) => MyRequestsListView.HeightRequest = (viewModel.TotalValue*185);
         }
 
         /// <summary>
@@ -94,7 +95,7 @@ namespace LanleRa
                         else
                         {
                             viewModel.IsBusy = true;
-                            await Navigation.PushAsync(new WebViewPage(viewModel.getEncodedURL(requestID, workFlowID, workFlowTypeID, applicationNo)));
+                            await Navigation.PushAsync(new WebViewPage(await viewModel.getEncodedURL(requestID, workFlowID, workFlowTypeID, applicationNo)));
                         }
                     }
                     break;

@@ -230,8 +230,8 @@ namespace LanleRa
 
         }
 
-        private static readonly DateTime MinimumDate = new DateTime(2000, 01, 01);
-        private static readonly DateTime MaximumDate = new DateTime(2050, 12, 31);
+        public DateTime MinimumDate { get; } = new DateTime(2000, 01, 01);
+        public DateTime MaximumDate { get; } = new DateTime(2050, 12, 31);
 
         #endregion
 
