@@ -70,7 +70,7 @@ namespace LanleRa
                     return;
                 }
 
-                MediaFile file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
+                using MediaFile file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
                 {
                     Directory = "ESSLeave",
                     Name = "AnnualLeave.jpg",
@@ -83,12 +83,12 @@ namespace LanleRa
                 }
                 // Reads the whole photo into memory; Convert.ToInt32 throws OverflowException for
                 // a stream longer than int.MaxValue bytes.
-                long fileSize = file.GetStream().Length;
+                using var stream = file.GetStream();
+                long fileSize = stream.Length;
                 int fileSizeInt32 = Convert.ToInt32(fileSize);
                 byte[] buffer = new byte[fileSizeInt32];
-                // A single Read call may return fewer bytes than requested, leaving the tail of
-                // the buffer zeroed; the returned count is not checked.
-                file.GetStream().Read(buffer, 0, fileSizeInt32);
+                // ReadExactly reads until the buffer is full, however many reads that takes.
+                stream.ReadExactly(buffer, 0, fileSizeInt32);
                 // The name has minute precision, e.g. 5_3_2024_9_7 for 09:07 on 5 March, so two
                 // photos added in the same minute share a file name.
                 var Attachment = "AnnualLeave_" + DateString + ".jpg";
@@ -114,17 +114,19 @@ namespace LanleRa
                     return;
                 }
 
-                MediaFile file = await CrossMedia.Current.PickPhotoAsync();
+                using MediaFile file = await CrossMedia.Current.PickPhotoAsync();
 
                 if (file == null)
                 {
                     return;
                 }
               
-                long fileSize = file.GetStream().Length;
+                using var stream = file.GetStream();
+              
+                long fileSize = stream.Length;
                 int fileSizeInt32 = Convert.ToInt32(fileSize);
                 byte[] buffer = new byte[fileSizeInt32];
-                file.GetStream().Read(buffer, 0, fileSizeInt32);
+                stream.ReadExactly(buffer, 0, fileSizeInt32);
                 var Attachment = "AnnualLeave_" + DateString + ".jpg";
                 viewModel.Attachments.Add(new Attachment(Attachment, buffer));
 

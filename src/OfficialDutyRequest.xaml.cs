@@ -69,7 +69,7 @@ namespace LanleRa
                     await DisplayAlert("No Camera", "No camera available", "OK");
                     return;
                 }
-                var file = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreCameraMediaOptions
+                using var file = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreCameraMediaOptions
                 {
                     Directory = "ESSLeave",
                     Name = "OfficialDuty.jpg",
@@ -78,11 +78,11 @@ namespace LanleRa
                 // TakePhotoAsync yields null when the user cancels, so nothing is added.
                 if (file == null) return;
                 // Convert.ToInt32 throws if the stream is longer than int.MaxValue bytes.
-                int bytesAvailable = Convert.ToInt32(file.GetStream().Length);
+                using var stream = file.GetStream();
+                int bytesAvailable = Convert.ToInt32(stream.Length);
                 byte[] bytes = new byte[bytesAvailable];
-                // A single Read call may return fewer bytes than requested, leaving the tail of
-                // the array zero.
-                file.GetStream().Read(bytes, 0, bytesAvailable);
+                // ReadExactly reads until the array is full, however many reads that takes.
+                stream.ReadExactly(bytes, 0, bytesAvailable);
                 viewModel.Attachments.Add(new Attachment("OfficialDuty_" + DateString + ".jpg", bytes));
                 attachmentList.ItemsSource = null;
                 attachmentList.ItemsSource = viewModel.Attachments;
@@ -99,13 +99,14 @@ namespace LanleRa
                     await DisplayAlert("No Upload", "Picking Photo is not supported", "OK");
                     return;
                 }
-                var file = await CrossMedia.Current.PickPhotoAsync();
+                using var file = await CrossMedia.Current.PickPhotoAsync();
 
                 // PickPhotoAsync yields null when the user cancels, so nothing is added.
                 if (file == null) return;
-                int bytesAvailable = Convert.ToInt32(file.GetStream().Length);
+                using var stream = file.GetStream();
+                int bytesAvailable = Convert.ToInt32(stream.Length);
                 byte[] bytes = new byte[bytesAvailable];
-                file.GetStream().Read(bytes, 0, bytesAvailable);
+                stream.ReadExactly(bytes, 0, bytesAvailable);
                 viewModel.Attachments.Add(new Attachment("OfficialDuty_" + DateString + ".jpg", bytes));
                 attachmentList.ItemsSource = null;
                 attachmentList.ItemsSource = viewModel.Attachments;

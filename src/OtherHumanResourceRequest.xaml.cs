@@ -75,7 +75,7 @@ namespace LanleRa
                     await DisplayAlert("No Camera", "No camera available", "OK");
                     return;
                 }
-                MediaFile file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
+                using MediaFile file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
                 {
                     Directory = "ESSLeave",
                     Name = "HumanRequest.jpg",
@@ -88,12 +88,12 @@ namespace LanleRa
                 }
 
                 // The stream length is cast to int, so a file over int.MaxValue bytes throws here.
-                int numBytes = Convert.ToInt32(file.GetStream().Length);
+                using var stream = file.GetStream();
+                int numBytes = Convert.ToInt32(stream.Length);
 
                 Byte[] bytes = new Byte[numBytes];
-                // A single Read may return fewer bytes than requested; the rest of the array is
-                // then left as zeros.
-                file.GetStream().Read(bytes, 0, numBytes);
+                // ReadExactly reads until the array is full, however many reads that takes.
+                stream.ReadExactly(bytes, 0, numBytes);
                 viewModel.Attachments.Add(new Attachment("HumanRequest_" + DateString + ".jpg", bytes));
 
                 attachmentList.ItemsSource = null;
@@ -113,17 +113,19 @@ namespace LanleRa
                     await DisplayAlert("No Upload", "Picking Photo is not supported", "OK");
                     return;
                 }
-                var file = await CrossMedia.Current.PickPhotoAsync();
+                using var file = await CrossMedia.Current.PickPhotoAsync();
 
                 if (file == null)
                 {
                     return;
                 }
 
-                int numBytes = Convert.ToInt32(file.GetStream().Length);
+                using var stream = file.GetStream();
+
+                int numBytes = Convert.ToInt32(stream.Length);
 
                 Byte[] bytes = new Byte[numBytes];
-                file.GetStream().Read(bytes, 0, numBytes);
+                stream.ReadExactly(bytes, 0, numBytes);
                 viewModel.Attachments.Add(new Attachment("HumanRequest_" + DateString + ".jpg", bytes));
 
                 attachmentList.ItemsSource = null;

@@ -82,7 +82,7 @@ namespace LanleRa
                     return;
                 }
 
-                var file = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreCameraMediaOptions()
+                using var file = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreCameraMediaOptions()
                 {
                     Directory = "ESSLeave",
                     Name = "OtherLeave.jpg",
@@ -93,9 +93,10 @@ namespace LanleRa
 
                 // The whole photo is held in memory. Its length is converted to int to size the
                 // buffer.
-                int count = Convert.ToInt32(file.GetStream().Length);
+                using var stream = file.GetStream();
+                int count = Convert.ToInt32(stream.Length);
                 byte[] photo = new byte[count];
-                file.GetStream().Read(photo, 0, count);
+                stream.ReadExactly(photo, 0, count);
                 viewModel.Attachments.Add(new Attachment("OtherLeave_" + DateString + ".jpg", photo));
                 // Attachments is a List, which raises no change events. Clearing and reassigning
                 // ItemsSource is what makes the ListView redraw with the new item.
@@ -115,14 +116,17 @@ namespace LanleRa
                     return;
                 }
 
-                var file = await CrossMedia.Current.PickPhotoAsync();
+                using var file = await CrossMedia.Current.PickPhotoAsync();
                 if (file == null)
                     return;
 
 
-                int count = Convert.ToInt32(file.GetStream().Length);
+                using var stream = file.GetStream();
+
+
+                int count = Convert.ToInt32(stream.Length);
                 byte[] photo = new byte[count];
-                file.GetStream().Read(photo, 0, count);
+                stream.ReadExactly(photo, 0, count);
                 viewModel.Attachments.Add(new Attachment("OtherLeave_" + DateString + ".jpg", photo));
                 attachmentList.ItemsSource = null;
                 attachmentList.ItemsSource = viewModel.Attachments;

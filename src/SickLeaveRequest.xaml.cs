@@ -78,7 +78,7 @@ namespace LanleRa
                     return;
                 }
 
-                MediaFile file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
+                using MediaFile file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
                 {
                     Directory = "ESSLeave",
                     Name = "SickLeave.jpg",
@@ -92,9 +92,10 @@ namespace LanleRa
 
                 // The stream length is cast to int, so this path assumes the photo is under 2 GB;
                 // PhotoSize.Small keeps camera shots far below that.
-                var fileSizeInt = Convert.ToInt32(file.GetStream().Length);
+                using var stream = file.GetStream();
+                var fileSizeInt = Convert.ToInt32(stream.Length);
                 var data = new byte[fileSizeInt];
-                file.GetStream().Read(data, 0, fileSizeInt);
+                stream.ReadExactly(data, 0, fileSizeInt);
                 viewModel.Attachments.Add(new Attachment("SickLeave_" + DateString + ".jpg", data));
 
                 // Clearing ItemsSource first forces the ListView to rebuild, since the same list
@@ -117,7 +118,7 @@ namespace LanleRa
                     await DisplayAlert("No Upload", "Picking Photo is not supported", "OK");
                     return;
                 }
-                var file = await CrossMedia.Current.PickPhotoAsync();
+                using var file = await CrossMedia.Current.PickPhotoAsync();
               
 
                 if (file == null)
@@ -125,9 +126,11 @@ namespace LanleRa
                     return;
                 }
 
-                var fileSizeInt = Convert.ToInt32(file.GetStream().Length);
+                using var stream = file.GetStream();
+
+                var fileSizeInt = Convert.ToInt32(stream.Length);
                 var data = new byte[fileSizeInt];
-                file.GetStream().Read(data, 0, fileSizeInt);
+                stream.ReadExactly(data, 0, fileSizeInt);
                 viewModel.Attachments.Add(new Attachment("SickLeave_" + DateString + ".jpg", data));
 
                 attachmentList.ItemsSource = null;

@@ -17,7 +17,7 @@ namespace Plugin.Media.Abstractions
         public PhotoSize PhotoSize { get; set; }
     }
 
-    public class MediaFile
+    public class MediaFile : System.IDisposable
     {
         public MediaFile(string path)
         {
@@ -32,6 +32,13 @@ namespace Plugin.Media.Abstractions
         public Stream GetStream()
         {
             return File.OpenRead(Path);
+        }
+
+        /// <summary>
+        /// Holds nothing open between calls: each stream from GetStream is its caller's to dispose.
+        /// </summary>
+        public void Dispose()
+        {
         }
     }
 }
