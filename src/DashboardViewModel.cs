@@ -52,9 +52,10 @@ namespace LanleRa
                 DeviceToken = CrossFirebasePushNotification.Current.Token,
                 IsEnglishLanguage = Settings.LayoutDirectionService.LayoutDirection != UXDivers.Artina.Shared.LayoutDirection.ltr,
             };
-            var IsSuccess = await _service.UpdateUserLanguage(user);
-            // The server update finishes before the local language switch, because it is awaited.
+            // The local switch comes first: a culture set after an await would stay within this
+            // call. The server is told the language picked above, before the switch.
             RtlSwapHelper.ChangeLanguage();
+            var IsSuccess = await _service.UpdateUserLanguage(user);
         }
 
         async void LogoutESSCommandMethod()

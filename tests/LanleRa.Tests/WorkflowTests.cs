@@ -39,6 +39,7 @@ namespace LanleRa.Tests
             // The tenth row, the last of the first page, appeared, so the second page came.
             Assert.Contains("list (15 rows)", session.Screen);
             Assert.Contains("... 5 more rows", session.Screen);
+            Assert.Equal(new[] { 15 * 185d }, InquiryTests.ListHeights(session));
             var first = Row(session, 26015);
             Assert.Contains("label \"Omar Haddad\"", first);
             Assert.Contains("label \"HR Service\"", first);
@@ -196,6 +197,21 @@ namespace LanleRa.Tests
             var numbers = Regex.Matches(session.Screen, @"label ""(2\d{4})""").Select(m => m.Groups[1].Value).ToList();
             Assert.Equal(21, numbers.Distinct().Count());
             Assert.Equal(21, numbers.Count);
+        }
+
+        [Fact]
+        public void RequestListsTellAFailedServerCall()
+        {
+            using var session = new Session();
+            session.SignIn();
+            session.Server.StopAsync().GetAwaiter().GetResult();
+            foreach (var list in new[] { "My requests", "Incoming requests" })
+            {
+                Open(session, list);
+                Assert.Contains("Something went wrong", session.Screen);
+                session.Do("answer 1");
+                Assert.Contains("list (0 rows)", session.Screen);
+            }
         }
 
         [Fact]
