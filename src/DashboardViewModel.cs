@@ -43,7 +43,7 @@ namespace LanleRa
 
         #endregion
 
-        async void LanguageCommandMethod()
+        void LanguageCommandMethod()
         {
             User user = new User()
             {
@@ -52,10 +52,11 @@ namespace LanleRa
                 DeviceToken = CrossFirebasePushNotification.Current.Token,
                 IsEnglishLanguage = Settings.LayoutDirectionService.LayoutDirection != UXDivers.Artina.Shared.LayoutDirection.ltr,
             };
-            // The local switch comes first: a culture set after an await would stay within this
-            // call. The server is told the language picked above, before the switch.
+            // The server is told without waiting for its answer (a failure comes back as false,
+            // never thrown). The switch stays out of any async method, whose end would undo the
+            // culture it sets.
+            _ = _service.UpdateUserLanguage(user);
             RtlSwapHelper.ChangeLanguage();
-            var IsSuccess = await _service.UpdateUserLanguage(user);
         }
 
         async void LogoutESSCommandMethod()
