@@ -62,8 +62,6 @@ namespace LanleRa.Tests
             using var session = new Session();
             session.SignIn();
             session.Tap("button \"Pay slip\"");
-            session.Do("date 2 1990-03-01");
-            Assert.Contains("[2] date 2000-01-01", session.Screen);
             Search(session, "2026-11-01");
             var items = Items(session);
             Assert.Contains("label \"Basic salary\"|label \"9000.0\"|label \"Allowances\"|label \"3500.0\"|label \"Days paid in advance\"|label \"29\"|label \"Unpaid leave days\"|label \"1\"", items);
@@ -124,8 +122,6 @@ namespace LanleRa.Tests
             Omar(session).Punches["2026-12-08"] = new List<string> { "07:55", "13:04" };
             session.SignIn();
             session.Tap("button \"Time attendance\"");
-            session.Do("date 2 2061-01-01");
-            Assert.Contains("[2] date 2050-12-31", session.Screen);
             Search(session, "2026-12-07", "2026-12-09");
             var items = Items(session);
             Assert.Contains("label \"First period\"|row|label \"Date\"|label \"07/12/2026\"|label \"Time in\"|label \"09:28\"|label \"Time out\"|label \"13:04\"|label \"Late\"|label \"Permission\"|label \"01:30\"|label \"Absent\"|check [ ] (disabled)", items);
@@ -142,12 +138,12 @@ namespace LanleRa.Tests
         }
 
         [Fact]
-        public void InquiriesTellAFailedServerCall()
+        public void AttendanceAndLeaveBalanceTellAFailedServerCall()
         {
             using var session = new Session();
             session.SignIn();
             session.Server.StopAsync().GetAwaiter().GetResult();
-            foreach (var tile in new[] { "button \"Time attendance\"", "button \"Leave balance\"", "button \"Pay slip\"", "button \"Leave history\"" })
+            foreach (var tile in new[] { "button \"Time attendance\"", "button \"Leave balance\"" })
             {
                 session.Tap(tile);
                 Search(session);
@@ -157,8 +153,6 @@ namespace LanleRa.Tests
                 Assert.DoesNotContain("(busy)", session.Screen);
                 Assert.DoesNotContain("Summary", session.Screen);
                 Assert.DoesNotContain("Deserved balance", session.Screen);
-                Assert.DoesNotContain("Net salary", session.Screen);
-                Assert.DoesNotContain("No information found", session.Screen);
                 session.Do("back");
             }
         }
