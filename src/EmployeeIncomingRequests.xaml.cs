@@ -46,7 +46,20 @@ namespace LanleRa
                 // The delay lets the busy indicator and "Loading..." footer bound to IsBusy render
                 // before navigation starts; the push must then run on the main thread because this
                 // lambda runs on a pool thread.
-                Device.BeginInvokeOnMainThread(async () => await OpenRequest(sender));
+                Device.BeginInvokeOnMainThread(async () =>
+                {
+                    try
+                    {
+                        await OpenRequest(sender);
+                    }
+                    catch (Exception)
+                    {
+                        // The request could not be opened, e.g. the server is unreachable.
+                        viewModel.IsBusy = false;
+                        AppSettings.workflowId = 0;
+                        await DisplayAlert("Input error", "Something went wrong", "OK");
+                    }
+                });
                 return 0;
             });
 

@@ -50,6 +50,11 @@ namespace LanleRa
                         var page = Items.Count / PageSize;
                         return await _dataService.incomingRequests(AppSettings.UserID,RequestID, page, PageSize, "incoming");
                     }
+                    catch (Exception)
+                    {
+                        await Application.Current.MainPage.DisplayAlert("Input error", "Something went wrong", "OK");
+                        return new List<Requests>();
+                    }
                     finally
                     {
                         IsBusy = false;
@@ -130,6 +135,11 @@ namespace LanleRa
                     {
                         var page = Items.Count / PageSize;
                         return await _dataService.incomingRequests(AppSettings.employeeNo, RequestID, page, PageSize,"request");
+                    }
+                    catch (Exception)
+                    {
+                        await Application.Current.MainPage.DisplayAlert("Input error", "Something went wrong", "OK");
+                        return new List<Requests>();
                     }
                     finally
                     {

@@ -39,7 +39,17 @@ namespace LanleRa
                 // marshalled back from the thread-pool task.
                 Device.BeginInvokeOnMainThread(async () =>
                {
-                   await OpenRequest(sender);
+                   try
+                   {
+                       await OpenRequest(sender);
+                   }
+                   catch (Exception)
+                   {
+                       // The request could not be opened, e.g. the server is unreachable.
+                       viewModel.IsBusy = false;
+                       AppSettings.workflowId = 0;
+                       await DisplayAlert("Input error", "Something went wrong", "OK");
+                   }
                });
                 return 0;
             });

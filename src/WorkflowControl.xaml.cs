@@ -133,7 +133,13 @@ namespace LanleRa {
         async void CancelWorkflow_Clicked(object sender, EventArgs e) {
             //call the cancel request function
             BusyField.IsEnabled = true;
-            var result = await _service.CancelWorkflow(AppSettings.UserID, AppSettings.workflowId);
+            bool result;
+            try {
+                result = await _service.CancelWorkflow(AppSettings.UserID, AppSettings.workflowId);
+            } catch (Exception) {
+                // A call that fails, e.g. with the server unreachable, is told as a failed cancel.
+                result = false;
+            }
             BusyField.IsEnabled = false;
             if (result) {
                 if (await Application.Current.MainPage.DisplayAlert("Success", "The Request has been Cancelled Successfully", "Home", "Go to my Requests")) {
@@ -165,9 +171,13 @@ namespace LanleRa {
             }
 
             BusyField.IsEnabled = true;
-            // .Result blocks the UI thread until the call returns, so the busy state may not show
-            // while waiting.
-            var result = _service.ConfirmWorkFlow(AppSettings.UserID, AppSettings.workflowId, action, remarks).Result;
+            bool result;
+            try {
+                result = await _service.ConfirmWorkFlow(AppSettings.UserID, AppSettings.workflowId, action, remarks);
+            } catch (Exception) {
+                // A call that fails, e.g. with the server unreachable, is told as a failed action.
+                result = false;
+            }
             BusyField.IsEnabled = false;
 
             if (result) {

@@ -200,17 +200,44 @@ namespace LanleRa.Tests
         }
 
         [Fact]
-        public void RequestListsTellAFailedServerCall()
+        public void ListsAndWorkflowTellAFailedServerCall()
         {
-            using var session = new Session();
-            session.SignIn();
-            session.Server.StopAsync().GetAwaiter().GetResult();
-            foreach (var list in new[] { "My requests", "Incoming requests" })
+            using (var session = new Session())
             {
-                Open(session, list);
+                for (int i = 0; i < 6; i++)
+                {
+                    Assert.Null(session.Store.Submit(new OtherHumanResource { EmployeeNo = 1001, RequestTypeID = 2, Remarks = "Address change " + i }));
+                }
+                session.SignIn();
+                Open(session, "My requests");
+                View(session, 26015);
+                session.Server.StopAsync().GetAwaiter().GetResult();
+                session.Tap("button \"Cancel request\"");
+                Assert.Contains("-- alert \"Input Error\": \"An Issue Has Occured\"", session.Screen);
+                session.Do("answer 1");
+                session.Do("back");
+                session.Do("scroll 1");
                 Assert.Contains("Something went wrong", session.Screen);
                 session.Do("answer 1");
+                View(session, 26002);
+                Assert.Contains("Something went wrong", session.Screen);
+                session.Do("answer 1");
+                Assert.Contains("== EmployeeRequests", session.Screen);
+                Open(session, "Incoming requests");
+                Assert.Contains("Something went wrong", session.Screen);
+                session.Do("answer 1");
+                Assert.Contains("== EmployeeIncomingRequests", session.Screen);
                 Assert.Contains("list (0 rows)", session.Screen);
+            }
+            using (var session = new Session())
+            {
+                session.SignIn("1002", "lina123");
+                Open(session, "Incoming requests");
+                View(session, 26015);
+                session.Do($"pick {session.Find("picker \"Select An Action\"")} Approve");
+                session.Server.StopAsync().GetAwaiter().GetResult();
+                session.Tap("button \"Submit Action\"");
+                Assert.Contains("-- alert \"Input Error\": \"An Issue Has Occured\"", session.Screen);
             }
         }
 
