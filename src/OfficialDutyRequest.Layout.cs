@@ -219,7 +219,7 @@ namespace LanleRa
             var attachmentListLayout = new StackLayout { Padding = new Thickness(0, 0, 0, 10) };
             attachmentList = new ListView { HasUnevenRows = true };
             attachmentList.SetBinding(VisualElement.IsVisibleProperty, "IsEnabled");
-            var templateLoader = new el { root = this };
+            var templateLoader = new AttachmentItemTemplate { root = this };
             var attachmentTemplate = new DataTemplate(templateLoader.LoadDataTemplate);
             templateLoader.parentValues = new object[]
             {

@@ -12,7 +12,7 @@ namespace LanleRa
         /// <summary>
         /// Template loader of the attachment list; each row is built by CreateAttachmentCell.
         /// </summary>
-        private sealed class el
+        private sealed class AttachmentItemTemplate
         {
             public OfficialDutyRequest root;
             public object[] parentValues;
