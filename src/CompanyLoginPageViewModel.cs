@@ -24,7 +24,7 @@ namespace LanleRa
             IsBusy = false;
             IsEnabled = false;
             _service = new DataService();
-            ValidateCompanyCommand = new Command(LoadData);
+            ValidateCompanyCommand = new Command(ValidateCompany);
          }
 
 
@@ -78,7 +78,7 @@ namespace LanleRa
 
         #region Command Handlers
 
-        private async void LoadData()
+        private async void ValidateCompany()
         {
             try
             {

@@ -50,7 +50,7 @@ namespace LanleRa
                 Password = "changeLanguage",
                 UserName = AppSettings.UserID.ToString(),
                 DeviceToken = CrossFirebasePushNotification.Current.Token,
-                IsEnglishLanguage = Settings.LayoutDirectionService.LayoutDirection != UXDivers.Artina.Shared.LayoutDirection.ltr,
+                IsEnglishLanguage = Settings.LayoutDirectionService.LayoutDirection != UXDivers.Artina.Shared.LayoutDirection.LeftToRight,
             };
             // The server is told without waiting for its answer (a failure comes back as false,
             // never thrown). The switch stays out of any async method, whose end would undo the
@@ -67,7 +67,7 @@ namespace LanleRa
                 UserName = AppSettings.UserID.ToString(),
                 DeviceToken = CrossFirebasePushNotification.Current.Token
             };
-            var IsSucess = await _service.DeleteUserToken(user);
+            await _service.DeleteUserToken(user);
 
             adInterstitial = DependencyService.Get<Controls.IAdInterstitial>();
 
@@ -88,7 +88,7 @@ namespace LanleRa
                 UserName = AppSettings.UserID.ToString(),
                 DeviceToken = CrossFirebasePushNotification.Current.Token
             };
-            var IsSucess = await _service.DeleteUserToken(user);
+            await _service.DeleteUserToken(user);
 
             Application.Current.Properties[MessageEvents.Employee_No] = "";
             Application.Current.Properties["Password"] = "";
@@ -196,7 +196,7 @@ namespace LanleRa
             NotifyPropertyChanged(nameof(InquiryItems));
             NotifyPropertyChanged(nameof(ToolbarItems));
 
-            if (Settings.LayoutDirectionService.LayoutDirection == UXDivers.Artina.Shared.LayoutDirection.ltr)
+            if (Settings.LayoutDirectionService.LayoutDirection == UXDivers.Artina.Shared.LayoutDirection.LeftToRight)
                 Language = "English";
             else
                 Language = "Arabic";

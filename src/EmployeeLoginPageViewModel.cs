@@ -32,7 +32,7 @@ namespace LanleRa
             IsEnabled = false;
             RememberMe = true;
             _service = new DataService();
-            ValidateUserCommand = new Command(LoadData);
+            ValidateUserCommand = new Command(ValidateUser);
             ChangeCompany = new Command(ChangeCompanyCommand);
         }
         #endregion
@@ -140,7 +140,7 @@ namespace LanleRa
 
         }
 
-        private async void LoadData()
+        private async void ValidateUser()
         {
             try
             {
@@ -154,22 +154,22 @@ namespace LanleRa
                 userRequest.DeviceToken = CrossFirebasePushNotification.Current.Token;
                 userRequest.IsEnglishLanguage = Settings.LayoutDirectionService.LayoutDirection == UXDivers.Artina.Shared.LayoutDirection.LeftToRight;
 
-                var companyResult = await _service.ValidateUser(userRequest);
+                var employee = await _service.ValidateUser(userRequest);
 
                 // An employee number of zero means the credentials were rejected.
-                if (companyResult.EmployeeNo != 0)
+                if (employee.EmployeeNo != 0)
                 {
-                    AppSettings.employeeNo = companyResult.EmployeeNo;
-                    AppSettings.FullNameA = companyResult.FullNameA;
-                    AppSettings.FullNameE = companyResult.FullNameE;
-                    AppSettings.employee = companyResult;
+                    AppSettings.employeeNo = employee.EmployeeNo;
+                    AppSettings.FullNameA = employee.FullNameA;
+                    AppSettings.FullNameE = employee.FullNameE;
+                    AppSettings.employee = employee;
                     AppSettings.isLogin = true;
-                    AppSettings.UserID = companyResult.UserID;
+                    AppSettings.UserID = employee.UserID;
 
                     // The password is stored through AppSettings.Encrypt, never as typed.
                     Application.Current.Properties["Password"] = AppSettings.Encrypt(_password);
-                    Application.Current.Properties[MessageEvents.UserID] = companyResult.UserID;
-                    Application.Current.Properties[MessageEvents.Employee_No] = companyResult.EmployeeNo;
+                    Application.Current.Properties[MessageEvents.UserID] = employee.UserID;
+                    Application.Current.Properties[MessageEvents.Employee_No] = employee.EmployeeNo;
                     Application.Current.Properties[MessageEvents.isLogin] = true;
                     Application.Current.Properties[MessageEvents.RememberMe] = RememberMe;
                     await Application.Current.SavePropertiesAsync();

@@ -73,7 +73,7 @@ namespace LanleRa {
                 // Picker labels follow layout direction (English text for left-to-right, Arabic
                 // text otherwise) but keep the order of Actions, so the selected index still maps
                 // into Actions.
-                if (Settings.LayoutDirectionService.LayoutDirection == LayoutDirection.Ltr) {
+                if (Settings.LayoutDirectionService.LayoutDirection == LayoutDirection.LeftToRight) {
                     foreach (var item in Actions) {
                         ActionPicker.Items.Add(item.EDescription);
                     }

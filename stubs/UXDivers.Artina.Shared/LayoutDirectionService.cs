@@ -10,9 +10,7 @@ namespace UXDivers.Artina.Shared
     public enum LayoutDirection
     {
         LeftToRight,
-        RightToLeft,
-        ltr = LeftToRight,
-        Ltr = LeftToRight
+        RightToLeft
     }
 
     public interface ILayoutDirectionService
