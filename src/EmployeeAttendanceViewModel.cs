@@ -151,17 +151,17 @@ namespace LanleRa
 
                 // Only the first summary entry is read, so an empty PeriodSummary throws and ends
                 // in the error alert.
-                var sumation = Response.PeriodSummary; 
+                var periodSummary = Response.PeriodSummary; 
 
-                TotalAbsent01 = sumation[0].Time01IsAbsentNumber;
-                TotalLateIn01 = sumation[0].Time01LateIn;
-                TotalPermission01 = sumation[0].Time01TotalPermissions;
+                TotalAbsent01 = periodSummary[0].Time01IsAbsentNumber;
+                TotalLateIn01 = periodSummary[0].Time01LateIn;
+                TotalPermission01 = periodSummary[0].Time01TotalPermissions;
 
                 // The second-period totals are copied even when is2Periods is false; the view
                 // decides whether to show them.
-                TotalAbsent02 = sumation[0].Time02IsAbsentNumber;
-                TotalLateIn02 = sumation[0].Time02LateIn;
-                TotalPermission02 = sumation[0].Time02TotalPermissions;
+                TotalAbsent02 = periodSummary[0].Time02IsAbsentNumber;
+                TotalLateIn02 = periodSummary[0].Time02LateIn;
+                TotalPermission02 = periodSummary[0].Time02TotalPermissions;
 
                 is2Periods = Response.is2Periods;
 
@@ -171,8 +171,7 @@ namespace LanleRa
 
                 
 
-                var platform = Device.RuntimePlatform;
-                if (platform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     // Pixel height for the list: a fixed header plus one row per period, e.g. 145
                     // + 126 * 3 = 523 on iOS for three periods.

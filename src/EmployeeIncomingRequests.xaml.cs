@@ -82,27 +82,27 @@ namespace LanleRa
             AppSettings.workflowId = workFlowID;
             switch (workFlowTypeID)
             {
-                case 1:
+                case (int)RequestTypes.AnnualLeaveRequest:
                     await Navigation.PushAsync(new AnnualLeaveRequest(request_id, workFlowID));
                     break;
-                case 2:
+                case (int)RequestTypes.SickLeaveRequest:
                     await Navigation.PushAsync(new SickLeaveRequest(request_id, workFlowID));
                     break;
-                case 3:
+                case (int)RequestTypes.OtherLeaveRequest:
                     await Navigation.PushAsync(new OtherLeaveRequest(request_id, workFlowID));
                     break;
-                case 21:
+                case (int)RequestTypes.PermissionRequest:
                     // Permission and certificate forms take only the request id, unlike the other
                     // request types.
                     await Navigation.PushAsync(new PermissionRequest(request_id));
                     break;
-                case 32:
+                case (int)RequestTypes.OtherHumanResourceRequest:
                     await Navigation.PushAsync(new OtherHumanResourceRequest(request_id, workFlowID));
                     break;
-                case 43:
+                case (int)RequestTypes.OfficialDutyRequest:
                     await Navigation.PushAsync(new OfficialDutyRequest(request_id, workFlowID));
                     break;
-                case 54:
+                case (int)RequestTypes.CertificateRequest:
                       await Navigation.PushAsync(new CertificateRequest(request_id));
                      break;
                 default:
@@ -110,8 +110,8 @@ namespace LanleRa
                     viewModel.IsBusy = false;
                     // DisplayAlert returns true for the accept button, so "Back" yields true and
                     // "Open request on website" yields false.
-                    var anwser = await Application.Current.MainPage.DisplayAlert("Message", "This request isn't available on the mobile app", "Back", "Open request on website");
-                    if (anwser)
+                    var answer = await Application.Current.MainPage.DisplayAlert("Message", "This request isn't available on the mobile app", "Back", "Open request on website");
+                    if (answer)
                     {
                         //go back
                         AppSettings.workflowId = 0;

@@ -11,7 +11,7 @@ namespace LanleRa
     {
         private bool _isBusy;
         private const int PageSize = 10;
-        private const int RequestID = 2;
+        private const int SelectedStatus = 2;
         int _TotalValue;
 
         readonly DataService _dataService = new DataService();
@@ -48,7 +48,7 @@ namespace LanleRa
                         // loaded. For example, 20 items with a PageSize of 10 gives page 2. This holds
                         // only while every page but the last comes back full.
                         var page = Items.Count / PageSize;
-                        return await _dataService.incomingRequests(AppSettings.UserID,RequestID, page, PageSize, "incoming");
+                        return await _dataService.incomingRequests(AppSettings.UserID,SelectedStatus, page, PageSize, "incoming");
                     }
                     catch (Exception)
                     {
@@ -81,8 +81,8 @@ namespace LanleRa
         {
             try
             {
-                TotalValue = await _dataService.incomingRequestsNo(AppSettings.UserID, RequestID, "incoming");
-                var items = await _dataService.incomingRequests(AppSettings.UserID,RequestID, 0, PageSize, "incoming");
+                TotalValue = await _dataService.incomingRequestsNo(AppSettings.UserID, SelectedStatus, "incoming");
+                var items = await _dataService.incomingRequests(AppSettings.UserID,SelectedStatus, 0, PageSize, "incoming");
                 Items.AddRange(items);
             }
             catch (Exception)
@@ -101,7 +101,7 @@ namespace LanleRa
     {
         private bool _isBusy;
         private const int PageSize = 10;
-        private const int RequestID = 2;
+        private const int SelectedStatus = 2;
         int _TotalValue;
 
         readonly DataService _dataService = new DataService();
@@ -134,7 +134,7 @@ namespace LanleRa
                     try
                     {
                         var page = Items.Count / PageSize;
-                        return await _dataService.incomingRequests(AppSettings.employeeNo, RequestID, page, PageSize,"request");
+                        return await _dataService.incomingRequests(AppSettings.employeeNo, SelectedStatus, page, PageSize,"request");
                     }
                     catch (Exception)
                     {
@@ -159,8 +159,8 @@ namespace LanleRa
         {
             try
             {
-                TotalValue = await _dataService.incomingRequestsNo(AppSettings.employeeNo, RequestID,"request");
-                var items = await _dataService.incomingRequests(AppSettings.employeeNo, RequestID, 0, PageSize,"request");
+                TotalValue = await _dataService.incomingRequestsNo(AppSettings.employeeNo, SelectedStatus,"request");
+                var items = await _dataService.incomingRequests(AppSettings.employeeNo, SelectedStatus, 0, PageSize,"request");
                 Items.AddRange(items);
             }
             catch (Exception)

@@ -105,8 +105,7 @@ namespace LanleRa
 
                     OtherLeaveBalances = Response.OtherLeaveBalanceA;
                 }
-                var platform = Device.RuntimePlatform;
-                if (platform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     // List height grows with the row count, e.g. 50 + 80 * 4 = 370 on iOS for four
                     // leave types.

@@ -101,7 +101,7 @@ namespace LanleRa
 			var additionsLayout = CreateSlipSection(additionsListView, new Thickness(0d, 0d, 0d, 10d),
 				"SalarySlipAddition", "AdditionsSize", "PayElementsAndAdditions", "TotalAdditions", "TotalAdditions");
 			var additionsTemplate = new DataTemplate();
-			var additionsTemplateLoader = new dd
+			var additionsTemplateLoader = new AdditionItemTemplate
 			{
 				parentValues = new object[] { additionsTemplate, additionsListView, additionsLayout, resultLayout, mainGrid, scrollView, rootGrid, this },
 				root = this
@@ -116,7 +116,7 @@ namespace LanleRa
 			var deductionsLayout = CreateSlipSection(deductionsListView, new Thickness(0d),
 				"SalarySlipDeduction", "DeductionSize", "TotalDeductions", "TotalDeductions", "TotalDeductions");
 			var deductionsTemplate = new DataTemplate();
-			var deductionsTemplateLoader = new de
+			var deductionsTemplateLoader = new DeductionItemTemplate
 			{
 				parentValues = new object[] { deductionsTemplate, deductionsListView, deductionsLayout, resultLayout, mainGrid, scrollView, rootGrid, this },
 				root = this
@@ -258,7 +258,7 @@ namespace LanleRa
 		/// <summary>
 		/// Row template of the additions list: salary type and amount, in the header's 7:3 columns.
 		/// </summary>
-		private class dd
+		private class AdditionItemTemplate
 		{
 			public object[] parentValues;
 			public EmployeeSalarySlip root;
@@ -275,7 +275,7 @@ namespace LanleRa
 		/// <summary>
 		/// The deductions list rows look like the additions rows.
 		/// </summary>
-		private sealed class de : dd
+		private sealed class DeductionItemTemplate : AdditionItemTemplate
 		{
 		}
 
