@@ -11,7 +11,7 @@ namespace LanleRa
     public partial class App : Application
 	{
 	    public Page rootPage;
-        private DataService dt = new DataService();
+        private DataService dataService = new DataService();
 		/// <summary>
 		/// MainPage is chosen before the subscriptions exist, so a page message sent during that
 		/// choice is not handled.
@@ -113,7 +113,7 @@ namespace LanleRa
 			{
 				Company company = new Company();
 				company.CompanyIdentification = CompanyIdentification;
-                Task<Company> taskCompany = dt.ValidateCompany(company);
+                Task<Company> taskCompany = dataService.ValidateCompany(company);
 				// Reading Result blocks the constructor until the company check finishes; a
 				// CompanyId of 0 means the stored code was not accepted, so the company login is
 				// shown again.
@@ -169,7 +169,7 @@ namespace LanleRa
 			user.IsEnglishLanguage = Settings.LayoutDirectionService.LayoutDirection== UXDivers.Artina.Shared.LayoutDirection.LeftToRight;
 			// An EmployeeNo of 0 means the saved credentials were rejected; only a nonzero number
 			// fills AppSettings and sets isLogin.
-			Employee employee = await dt.ValidateUser(user).ConfigureAwait(false);
+			Employee employee = await dataService.ValidateUser(user).ConfigureAwait(false);
 			if (employee.EmployeeNo!=0)
 			{
 				AppSettings.employeeNo = employee.EmployeeNo;

@@ -32,19 +32,19 @@ namespace LanleRa
             return Encrypt(plaintextString, "CHANGEME");
         }
 
-        public static string Encrypt(string plaintextString, string encryptionSalt)
+        public static string Encrypt(string plaintextString, string encryptionKey)
         {
             if (string.IsNullOrEmpty(plaintextString))
                 return string.Empty;
 
-            var key = Encoding.ASCII.GetBytes(encryptionSalt);
+            var key = Encoding.ASCII.GetBytes(encryptionKey);
             DESCryptoServiceProvider provider = new DESCryptoServiceProvider();
             MemoryStream stream = new MemoryStream();
-            CryptoStream stream2 = new CryptoStream(stream, provider.CreateEncryptor(key, key), CryptoStreamMode.Write);
-            StreamWriter writer = new StreamWriter(stream2);
+            CryptoStream cryptoStream = new CryptoStream(stream, provider.CreateEncryptor(key, key), CryptoStreamMode.Write);
+            StreamWriter writer = new StreamWriter(cryptoStream);
             writer.Write(plaintextString);
             writer.Flush();
-            stream2.FlushFinalBlock();
+            cryptoStream.FlushFinalBlock();
             writer.Flush();
             return Convert.ToBase64String(stream.GetBuffer(), 0, (int)stream.Length);
         }
@@ -61,18 +61,18 @@ namespace LanleRa
             }
         }
 
-        public static string Decrypt(string encryptedText, string encryptionSalt)
+        public static string Decrypt(string encryptedText, string encryptionKey)
         {
             if (string.IsNullOrEmpty(encryptedText))
             {
                 return string.Empty;
             }
 
-            var key = Encoding.ASCII.GetBytes(encryptionSalt);
+            var key = Encoding.ASCII.GetBytes(encryptionKey);
             DESCryptoServiceProvider provider = new DESCryptoServiceProvider();
             MemoryStream stream = new MemoryStream(Convert.FromBase64String(encryptedText));
-            CryptoStream stream2 = new CryptoStream(stream, provider.CreateDecryptor(key, key), CryptoStreamMode.Read);
-            StreamReader reader = new StreamReader(stream2);
+            CryptoStream cryptoStream = new CryptoStream(stream, provider.CreateDecryptor(key, key), CryptoStreamMode.Read);
+            StreamReader reader = new StreamReader(cryptoStream);
             return reader.ReadToEnd();
         }
 

@@ -1065,7 +1065,7 @@ namespace LanleRa
         /// Service to validate the Other Leave Request
         /// </summary>
         /// <param name="model">Data Model</param>
-        public async Task<OtherLeave> validateOtherLeaveType(OtherLeave model)
+        public async Task<OtherLeave> ValidateOtherLeaveRequest(OtherLeave model)
         {
             try
             {
@@ -1203,8 +1203,7 @@ namespace LanleRa
                 var response = await client.PostAsync(new Uri(urlDeleteUserToken), content).ConfigureAwait(false);
                 var textData = await response.Content.ReadAsStringAsync();
 
-                var isDataDeleted = JsonConvert.DeserializeObject<bool>(textData);
-                return isDataDeleted;
+                return JsonConvert.DeserializeObject<bool>(textData);
             }
             catch (Exception)
             {
@@ -1226,8 +1225,7 @@ namespace LanleRa
                 var response = await client.PostAsync(new Uri(urlUpdateUserLanguage), content).ConfigureAwait(false);
                 var textData = await response.Content.ReadAsStringAsync();
 
-                var isDataDeleted = JsonConvert.DeserializeObject<bool>(textData);
-                return isDataDeleted;
+                return JsonConvert.DeserializeObject<bool>(textData);
             }
             catch (Exception)
             {

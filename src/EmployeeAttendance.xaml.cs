@@ -52,7 +52,7 @@ namespace LanleRa
             // The fixed row height on Android is 236 plus the bottom offset. On other platforms
             // RowHeight stays at -1, which OnAppearing reads as a newly pushed page.
             if (Device.RuntimePlatform == Device.Android)
-                FirstPeriodListView.RowHeight = 236 + GlobalUtils.HasBottomOffset();
+                FirstPeriodListView.RowHeight = 236 + GlobalUtils.BottomOffset();
             this.BindingContext = new EmployeeAttendanceViewModel();
         }
 

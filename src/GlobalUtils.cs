@@ -15,7 +15,7 @@ namespace LanleRa
         /// <summary>
         /// Extra row height for a device with a bottom inset; the phones served have none.
         /// </summary>
-        public static int HasBottomOffset()
+        public static int BottomOffset()
         {
             return 0;
         }

@@ -16,7 +16,7 @@ namespace LanleRa
         Task<Company> ValidateCompany(Company model);
         Task<string> InsertOtherLeaveRequest(OtherLeave model);
         Task<OtherLeave> openOtherLeaveRequest(int requestId, int workflowID);
-        Task<OtherLeave> validateOtherLeaveType(OtherLeave model);
+        Task<OtherLeave> ValidateOtherLeaveRequest(OtherLeave model);
         Task<List<OtherLeaveType>> otherLeaveTypes();
        
         #endregion
@@ -25,11 +25,7 @@ namespace LanleRa
         /// Paged: page and PageSize together select the slice, and type narrows the list.
         /// incomingRequestsNo gives the count needed to work out the page total.
         /// </summary>
-        Task<List<Requests>> incomingRequests(int userID, int requestID, int page, int PageSize, string type);
-        /// <summary>
-        /// The filter here is selectedStatus, not a request ID, so this count may not match the
-        /// list call's filters exactly.
-        /// </summary>
+        Task<List<Requests>> incomingRequests(int userID, int selectedStatus, int page, int PageSize, string type);
         Task<int> incomingRequestsNo(int userID, int selectedStatus, string type);
 
         Task<List<WorkflowStep>> WorkflowStep(int workflowId);

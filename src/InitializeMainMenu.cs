@@ -126,14 +126,14 @@ namespace LanleRa
                     BackgroundColor = Color.FromHex(_categoriesColors[5]),
                     BackgroundImage = "dashboard_thumbnail_1.jpg",
                     Badge = 1,
-                    Icon = "\xE8CC",
+                    Icon = GrialShapesFont.ShoppingCart,
                     SamplesList = new List<InitializeMainMenuItems>
                     {
                         
-                        new InitializeMainMenuItems(Resx.AppResources.StringHome,typeof(DashboardPage), "dashboard_thumbnail_5.jpg","\xE871",false, false, false ),
-                        new InitializeMainMenuItems(Resx.AppResources.MyRequests,typeof(EmployeeRequests),"dashboard_thumbnail_5.jpg","\xE7FD",false,false, false),
-                        new InitializeMainMenuItems(Resx.AppResources.IncomingRequests,typeof(EmployeeIncomingRequests),"dashboard_thumbnail_5.jpg","\xE7EF",false, false , false),
-                        new InitializeMainMenuItems(Resx.AppResources.AboutUs, typeof(AboutUsPage), "dashboard_thumbnail_5.jpg","\xE80B",false, false, false ) ,
+                        new InitializeMainMenuItems(Resx.AppResources.StringHome,typeof(DashboardPage), "dashboard_thumbnail_5.jpg",GrialShapesFont.Dashboard,false, false, false ),
+                        new InitializeMainMenuItems(Resx.AppResources.MyRequests,typeof(EmployeeRequests),"dashboard_thumbnail_5.jpg",GrialShapesFont.Person,false,false, false),
+                        new InitializeMainMenuItems(Resx.AppResources.IncomingRequests,typeof(EmployeeIncomingRequests),"dashboard_thumbnail_5.jpg",GrialShapesFont.Group,false, false , false),
+                        new InitializeMainMenuItems(Resx.AppResources.AboutUs, typeof(AboutUsPage), "dashboard_thumbnail_5.jpg",GrialShapesFont.Public,false, false, false ) ,
 
 
                     }

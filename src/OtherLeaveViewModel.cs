@@ -200,7 +200,7 @@ namespace LanleRa
             try
             {
                 IsBusy = true;
-                var result = await _service.validateOtherLeaveType(CreateRequest());
+                var result = await _service.ValidateOtherLeaveRequest(CreateRequest());
                 if (!string.IsNullOrEmpty(result.Message))
                 {
                     return result.Message;
