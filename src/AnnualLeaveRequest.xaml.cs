@@ -84,15 +84,13 @@ namespace LanleRa
                 // Reads the whole photo into memory; Convert.ToInt32 throws OverflowException for
                 // a stream longer than int.MaxValue bytes.
                 using var stream = file.GetStream();
-                long fileSize = stream.Length;
-                int fileSizeInt32 = Convert.ToInt32(fileSize);
+                int fileSizeInt32 = Convert.ToInt32(stream.Length);
                 byte[] buffer = new byte[fileSizeInt32];
                 // ReadExactly reads until the buffer is full, however many reads that takes.
                 stream.ReadExactly(buffer, 0, fileSizeInt32);
                 // The name has minute precision, e.g. 5_3_2024_9_7 for 09:07 on 5 March, so two
                 // photos added in the same minute share a file name.
-                var Attachment = "AnnualLeave_" + DateString + ".jpg";
-                viewModel.Attachments.Add(new Attachment(Attachment, buffer));
+                viewModel.Attachments.Add(new Attachment("AnnualLeave_" + DateString + ".jpg", buffer));
 
                 // Clearing ItemsSource before reassigning makes the list pick up the new item from
                 // the same collection instance.
@@ -123,12 +121,10 @@ namespace LanleRa
               
                 using var stream = file.GetStream();
               
-                long fileSize = stream.Length;
-                int fileSizeInt32 = Convert.ToInt32(fileSize);
+                int fileSizeInt32 = Convert.ToInt32(stream.Length);
                 byte[] buffer = new byte[fileSizeInt32];
                 stream.ReadExactly(buffer, 0, fileSizeInt32);
-                var Attachment = "AnnualLeave_" + DateString + ".jpg";
-                viewModel.Attachments.Add(new Attachment(Attachment, buffer));
+                viewModel.Attachments.Add(new Attachment("AnnualLeave_" + DateString + ".jpg", buffer));
 
                 attachmentList.ItemsSource = null;
                 attachmentList.ItemsSource = viewModel.Attachments;
@@ -181,7 +177,7 @@ namespace LanleRa
             attachmentList.ItemsSource = null;
             attachmentList.ItemsSource = viewModel.Attachments;
         }
-        async void CalculateOtherLeavePopup(object sender, EventArgs args)
+        async void CalculateAnnualLeavePopup(object sender, EventArgs args)
         {
             // A read-only workflow request skips CalculateLeave validation and shows the popup
             // with the values already loaded.
@@ -196,10 +192,10 @@ namespace LanleRa
             {
                 // Any non-empty string returned is treated as a validation message, and the popup
                 // opens only when it is null or empty.
-                string validdation = await this.viewModel.CalculateLeave();
-                if (!string.IsNullOrEmpty(validdation))
+                string message = await this.viewModel.CalculateLeave();
+                if (!string.IsNullOrEmpty(message))
                 {
-                    await App.Current.MainPage.DisplayAlert("Input Error", validdation, "OK");
+                    await App.Current.MainPage.DisplayAlert("Input Error", message, "OK");
                 }
                 else
                 {

@@ -164,7 +164,7 @@ namespace LanleRa
             set
             {
                 SetProperty(ref _useFullYearBalance, value);
-                NotifyPropertyChanged(nameof(HideFullYearFromESSCheckBox));
+                NotifyPropertyChanged(nameof(ShowFullYearBalance));
             }
         }
 
@@ -181,25 +181,25 @@ namespace LanleRa
         }
 
         /// <summary>
-        /// The Hide* flags are bound to IsVisible (here and in the popup), so each is true when the
+        /// The Show* flags are bound to IsVisible (here and in the popup): each is true when the
         /// setup does not hide its part.
         /// </summary>
-        public bool HideDelegatedEmployeeFromESS => !_leaveRule.HideDelegatedEmployeeFromESS;
+        public bool ShowDelegatedEmployee => !_leaveRule.HideDelegatedEmployeeFromESS;
 
-        public bool HideFullYearFromESS => !_leaveRule.HideFullYearFromESS;
+        public bool ShowFullYear => !_leaveRule.HideFullYearFromESS;
 
         /// <summary>
         /// The balance at the leave's end shows only when the full year balance is used.
         /// </summary>
-        public bool HideFullYearFromESSCheckBox => !_leaveRule.HideFullYearFromESS && UseFullYearBalance;
+        public bool ShowFullYearBalance => !_leaveRule.HideFullYearFromESS && UseFullYearBalance;
 
-        public bool HidePaymentDetailFromESS => !_leaveRule.HidePaymentDetailFromESS;
+        public bool ShowPaymentDetail => !_leaveRule.HidePaymentDetailFromESS;
 
         /// <summary>
         /// Bound to IsVisible: a leave may extend an earlier one when the setup allows extension
         /// days.
         /// </summary>
-        public bool MaxAllowedDaysForLeaveExtension => _leaveRule.MaxAllowedDaysForLeaveExtension > 0;
+        public bool AllowsLeaveExtension => _leaveRule.MaxAllowedDaysForLeaveExtension > 0;
 
         public bool IsLeaveExtension
         {
@@ -231,7 +231,7 @@ namespace LanleRa
 
         public string TotalWeeklyHolidaysText => DaysText(_annualLeave?.TotalWeeklyHolidays);
 
-        public string TotalOfficailHolidaysText => DaysText(_annualLeave?.TotalOfficailHolidays);
+        public string TotalOfficialHolidaysText => DaysText(_annualLeave?.TotalOfficailHolidays);
 
         public string NetPaidDaysText => DaysText(_annualLeave?.NetPaidDays);
 
@@ -280,7 +280,7 @@ namespace LanleRa
             {
                 message = AppResources.ValidationDateTo;
             }
-            else if (HideDelegatedEmployeeFromESS && _leaveRule.RequireDelegatedEmployee && DelegatedEmployeeIndex < 0)
+            else if (ShowDelegatedEmployee && _leaveRule.RequireDelegatedEmployee && DelegatedEmployeeIndex < 0)
             {
                 message = AppResources.ValidationDelegatedEmployee;
             }

@@ -15,12 +15,12 @@ namespace LanleRa
         /// four-digit year, for example 05/03/2024.
         /// </summary>
         private const string DateFormat = "{0:dd/MM/yyyy}";
-        private const string PaymentDetailVisibilityPath = "HidePaymentDetailFromESS";
+        private const string PaymentDetailVisibilityPath = "ShowPaymentDetail";
         /// <summary>
         /// The extension grid and the extension-number row both bind IsVisible to this path, so the
         /// two show and hide together.
         /// </summary>
-        private const string LeaveExtensionVisibilityPath = "MaxAllowedDaysForLeaveExtension";
+        private const string LeaveExtensionVisibilityPath = "AllowsLeaveExtension";
 
         private void InitializeComponent()
         {
@@ -48,13 +48,13 @@ namespace LanleRa
             detailsGrid.Children.Add(CreateDateRow(2, "LeaveEndsOn", "DateTo"));
             detailsGrid.Children.Add(CreateDateRow(3, "ResumptionDate", "ReturnDate"));
             detailsGrid.Children.Add(CreateDetailRow(4, "WeeklyHolidays", "TotalWeeklyHolidaysText"));
-            detailsGrid.Children.Add(CreateDetailRow(5, "TotalOfficialHolidays", "TotalOfficailHolidaysText"));
+            detailsGrid.Children.Add(CreateDetailRow(5, "TotalOfficialHolidays", "TotalOfficialHolidaysText"));
             detailsGrid.Children.Add(CreateDetailRow(6, "NoOfPaidDays", "NetPaidDaysText"));
             detailsGrid.Children.Add(CreateDetailRow(7, "NoOfUnpaidDays", "UnpaidDaysText"));
-            detailsGrid.Children.Add(CreateDetailRow(8, "StringEntitlement", "EntitlementText", "HideFullYearFromESS"));
+            detailsGrid.Children.Add(CreateDetailRow(8, "StringEntitlement", "EntitlementText", "ShowFullYear"));
             detailsGrid.Children.Add(CreateDetailRow(9, "BalanceAsOfLeaveStart", "AnnualLeaveBalanceText"));
             detailsGrid.Children.Add(CreateDetailRow(10, "StringRemainingBalance", "RemainingBalanceText"));
-            detailsGrid.Children.Add(CreateDetailRow(11, "BalanceAsOfLeaveEnd", "FullYearBalanceText", "HideFullYearFromESSCheckBox"));
+            detailsGrid.Children.Add(CreateDetailRow(11, "BalanceAsOfLeaveEnd", "FullYearBalanceText", "ShowFullYearBalance"));
 
             var extensionGrid = new Grid { Padding = new Thickness(0, 0, 0, 10) };
             Grid.SetRow(extensionGrid, 12);

@@ -13,10 +13,10 @@ namespace LanleRa
             InitializeComponent();
         }
 
-        public CalculateSickLeavePopup(SickLeaveRequestViewModel sickLeaveRequestView)
+        public CalculateSickLeavePopup(SickLeaveRequestViewModel sickLeaveViewModel)
         {
             InitializeComponent();
-            BindingContext = sickLeaveRequestView;
+            BindingContext = sickLeaveViewModel;
             // Taps outside the popup are ignored too, so they cannot dismiss it either.
             CloseWhenBackgroundIsClicked = false;
         }

@@ -189,11 +189,11 @@ namespace LanleRa
             {
                 // A non-empty result is a validation message. An empty or null result means the
                 // calculation succeeded.
-                string valid = await viewModel.CalculateLeave();
+                string message = await viewModel.CalculateLeave();
 
-                if (!String.IsNullOrEmpty(valid))
+                if (!String.IsNullOrEmpty(message))
                 {
-                    await Application.Current.MainPage.DisplayAlert("Input Error", valid, "OK");
+                    await Application.Current.MainPage.DisplayAlert("Input Error", message, "OK");
                 }
                 else
                 {

@@ -154,10 +154,10 @@ namespace LanleRa
         }
         protected async void ViewAttachment_Clicked(object sender, EventArgs e)
         {
-            var selectedButton = (sender as Button).CommandParameter as Attachment;
-            var image = selectedButton.AttachmentByte;
+            var attachment = (sender as Button).CommandParameter as Attachment;
+            var image = attachment.AttachmentByte;
 
-            await DependencyService.Get<ISaveFile>().SaveFiles(selectedButton.FileName, image);
+            await DependencyService.Get<ISaveFile>().SaveFiles(attachment.FileName, image);
         }
 
         protected void DeleteAttachment_Clicked(object sender, EventArgs e)
