@@ -95,7 +95,7 @@ namespace LanleRa
             button.VerticalOptions = LayoutOptions.End;
             button.HeightRequest = 35d;
             button.WidthRequest = 90d;
-            button.TextColor = new Color(1d, 1d, 1d, 1d);
+            button.TextColor = Color.White;
             // The row's own item becomes CommandParameter, so one shared Clicked handler can tell
             // which attachment was tapped.
             button.SetBinding(Xamarin.Forms.Button.CommandParameterProperty, ".");

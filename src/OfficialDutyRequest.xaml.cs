@@ -56,10 +56,10 @@ namespace LanleRa
         {
             string action = await DisplayActionSheet("Select Action", "Cancel", null, "Camera", "Gallery");
 
-            DateTime t = DateTime.Now;
+            DateTime now = DateTime.Now;
             // Minute resolution only: two photos added within the same minute get the same
             // FileName.
-            string DateString = t.Day + "_" + t.Month + "_" + t.Year + "_" + t.TimeOfDay.Hours + "_" + t.TimeOfDay.Minutes;
+            string DateString = now.Day + "_" + now.Month + "_" + now.Year + "_" + now.TimeOfDay.Hours + "_" + now.TimeOfDay.Minutes;
             if (action == "Camera")
             {
                 // The media plugin is initialized before its camera capability flags are checked.

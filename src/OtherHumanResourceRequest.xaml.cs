@@ -62,10 +62,10 @@ namespace LanleRa
         async void OnCameraButtonClicked(object sender, EventArgs args)
         {
             string action = await DisplayActionSheet("Select Action", "Cancel", null, "Camera", "Gallery");
-            DateTime adate = DateTime.Now;
+            DateTime now = DateTime.Now;
             // Names carry only day, month, year, hour and minute, so two photos added within the
             // same minute get the same FileName.
-            string DateString = adate.Day + "_" + adate.Month + "_" + adate.Year + "_" + adate.TimeOfDay.Hours + "_" + adate.TimeOfDay.Minutes;
+            string DateString = now.Day + "_" + now.Month + "_" + now.Year + "_" + now.TimeOfDay.Hours + "_" + now.TimeOfDay.Minutes;
 
             if (action == "Camera")
             {

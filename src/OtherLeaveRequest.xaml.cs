@@ -67,10 +67,10 @@ namespace LanleRa
         {
             // Parameters
             string action = await DisplayActionSheet("Select Action", "Cancel", null, new string[] { "Camera", "Gallery" });
-            DateTime t = DateTime.Now;
+            DateTime now = DateTime.Now;
             // The name uses Day_Month_Year_Hour_Minute with no zero padding. Photos added within
             // the same minute share a name.
-            string DateString = t.Day + "_" + t.Month + "_" + t.Year + "_" + t.TimeOfDay.Hours + "_" + t.TimeOfDay.Minutes;
+            string DateString = now.Day + "_" + now.Month + "_" + now.Year + "_" + now.TimeOfDay.Hours + "_" + now.TimeOfDay.Minutes;
             // Events
             if (action == "Camera")
             {

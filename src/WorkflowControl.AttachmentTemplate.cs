@@ -28,7 +28,7 @@ namespace LanleRa
                     }
                 };
 
-                UXDivers.Artina.Shared.Button btnFilepath = new UXDivers.Artina.Shared.Button
+                UXDivers.Artina.Shared.Button viewButton = new UXDivers.Artina.Shared.Button
                 {
                     Style = (Style)Application.Current.Resources["PrimaryActionButtonStyleNoRadius"],
                     Text = Utils.Translate("View"),
@@ -37,15 +37,15 @@ namespace LanleRa
                     VerticalOptions = LayoutOptions.End,
                     HeightRequest = 35,
                     WidthRequest = 90,
-                    TextColor = new Color(1, 1, 1, 1)
+                    TextColor = Color.White
                 };
                 // The grid has 2*, 1* and 1* columns, so column 2 puts the button in the rightmost
                 // quarter of the row width.
-                Grid.SetColumn(btnFilepath, 2);
+                Grid.SetColumn(viewButton, 2);
                 // Binding to "." hands the row's own attachment item to the button, so the shared
                 // handler knows which file to open.
-                btnFilepath.SetBinding(Button.CommandParameterProperty, ".");
-                btnFilepath.Clicked += ViewAttachment_Clicked;
+                viewButton.SetBinding(Button.CommandParameterProperty, ".");
+                viewButton.Clicked += ViewAttachment_Clicked;
 
                 StackLayout stackL = new StackLayout
                 {
@@ -61,7 +61,7 @@ namespace LanleRa
                             Margin = new Thickness(0, 0, 0, 5),
                             Children =
                             {
-                                btnFilepath,
+                                viewButton,
                             },
                             ColumnDefinitions =
                             {
@@ -75,10 +75,10 @@ namespace LanleRa
                 };
 
                 // ListView templates must return a Cell, so the layout is wrapped in a ViewCell.
-                var Cell = new ViewCell();
-                Cell.View = stackL;
+                var cell = new ViewCell();
+                cell.View = stackL;
 
-                return Cell;
+                return cell;
             });
         }
     }

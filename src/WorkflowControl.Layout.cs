@@ -61,7 +61,7 @@ namespace LanleRa
 
             var attachmentList = new ListView { HasUnevenRows = true };
             attachmentList.SetBinding(ItemsView<Cell>.ItemsSourceProperty, "Attachments");
-            attachmentList.BindingContextChanged += Attachment_Added;
+            attachmentList.BindingContextChanged += AttachmentList_BindingContextChanged;
 
             var attachmentsHeader = new Label { VerticalTextAlignment = TextAlignment.Center };
             Grid.SetColumn(attachmentsHeader, 0);

@@ -88,7 +88,7 @@ namespace LanleRa {
             }
 
         }
-        protected void Attachment_Added(object sender, EventArgs e) {
+        protected void AttachmentList_BindingContextChanged(object sender, EventArgs e) {
             var items = (List<Attachment>)attachmentListWorkflow.ItemsSource;
             if (items != null) {
                 if (items.Count > 0) {
