@@ -15,9 +15,9 @@ namespace LanleRa
     public class DataService : IDataService
     {
         /// <summary>UAT URL</summary>
-        private string UrlvFour = "http://203.0.113.10:8401/api/Company/validatecompany";
+        private string uatCompanyCheckUrl = "http://203.0.113.10:8401/api/Company/validatecompany";
         /// <summary>alternate IP URL</summary>
-        private string UrlvSix = "http://203.0.113.11:8401/api/Company/validatecompany";
+        private string alternateCompanyCheckUrl = "http://203.0.113.11:8401/api/Company/validatecompany";
 
         #region Common
 
@@ -1136,7 +1136,7 @@ namespace LanleRa
              
                 var content = new StringContent(JsonConvert.SerializeObject(model), Encoding.UTF8, "application/json");
                 
-                var response = await client.PostAsync(new Uri(AppSettings.CompanyCheckUrl ?? UrlvFour), content).ConfigureAwait(false);
+                var response = await client.PostAsync(new Uri(AppSettings.CompanyCheckUrl ?? uatCompanyCheckUrl), content).ConfigureAwait(false);
                 var textData = await response.Content.ReadAsStringAsync();
 
                 return JsonConvert.DeserializeObject<Company>(textData);
@@ -1148,7 +1148,7 @@ namespace LanleRa
                     // UAT IPAddress final
                     HttpClient alt = new HttpClient();          
                     var altContent = new StringContent(JsonConvert.SerializeObject(model), Encoding.UTF8, "application/json"); 
-                    var altResponse = await alt.PostAsync(new Uri(AppSettings.CompanyCheckUrl ?? UrlvSix), altContent).ConfigureAwait(false);
+                    var altResponse = await alt.PostAsync(new Uri(AppSettings.CompanyCheckUrl ?? alternateCompanyCheckUrl), altContent).ConfigureAwait(false);
                     var altTextData = await altResponse.Content.ReadAsStringAsync();
                     
                     return JsonConvert.DeserializeObject<Company>(altTextData);
